@@ -4,14 +4,12 @@ namespace Interop.IGcpBS900
 	using System.Runtime.InteropServices;
 
 	/// <summary>
-	/// TypeIdentifier makes this an embedded local copy of the COM interface, matched by its GUID.
 	/// Methods are called through their DispId, so each DispId must match the server's, whatever
 	/// the method is named here. Method order also matters for vtable calls, so none may be
 	/// reordered, inserted or removed in the middle.
 	/// </summary>
 	[global::System.Runtime.InteropServices.ComImportAttribute()]
 	[global::System.Runtime.InteropServices.GuidAttribute("A56FEB48-5043-4D2A-A121-C2164D4BE1D2")]
-	[global::System.Runtime.InteropServices.TypeIdentifierAttribute()]
 	public interface _IGcpBSCompras
 	{
 		// Methods
@@ -118,7 +116,6 @@ namespace Interop.IGcpBS900
 	/// </summary>
 	[global::System.Runtime.InteropServices.ComImportAttribute()]
 	[global::System.Runtime.InteropServices.GuidAttribute("7CEC8C10-B2E9-45D0-AEA4-4FE3F3B19E17")]
-	[global::System.Runtime.InteropServices.TypeIdentifierAttribute()]
 	public interface _IGcpBSSeries
 	{
 		// Methods
@@ -148,7 +145,6 @@ namespace Interop.IGcpBS900
 	/// </summary>
 	[global::System.Runtime.InteropServices.ComImportAttribute()]
 	[global::System.Runtime.InteropServices.GuidAttribute("6CFB2475-C1BD-4EA1-A541-2A21F6776359")]
-	[global::System.Runtime.InteropServices.TypeIdentifierAttribute()]
 	public interface _IGcpBSStocks
 	{
 		// Methods
@@ -192,14 +188,14 @@ namespace Interop.IGcpBS900
 			[In, Out, Optional, DefaultParameterValue(0.0)] ref double QntVariavelC);
 
 		/// <summary>
-		/// This returns IDispatch rather than a typed document. Callers must keep the returned
+		/// This returns IDispatch rather than a typed document, projected as dynamic. Callers must keep the returned
 		/// object as object and hand it unchanged to ActualizaDocumentoBensCirculacao, which takes
 		/// it by ref.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
 		[DispId(1610809380)]
 		[return: MarshalAs(UnmanagedType.IDispatch)]
-		object GeraDocumentoBensCirculacao(
+		dynamic GeraDocumentoBensCirculacao(
 			[In, Out, MarshalAs(UnmanagedType.Interface)] ref GcpBE900.GcpBEDocumentoStock DocStocks,
 			[In, MarshalAs(UnmanagedType.BStr)] string TipoDoc = "",
 			[In] int TipoPreco = -1);

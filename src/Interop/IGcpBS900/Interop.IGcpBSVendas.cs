@@ -10,7 +10,6 @@ namespace Interop.IGcpBS900
     /// </summary>
     [ComImport]
     [Guid("83F917E7-1062-474D-91A0-A8868E7F4353")]
-    [TypeIdentifier]
     public interface _IGcpBSVendas
     {
         /// <summary>

@@ -17,6 +17,7 @@ using System.Reflection;
 using Interop.ErpBS900;
 using System.IO;
 using System.Dynamic;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Json;
 using JoeBlogs;
 using System.Drawing;

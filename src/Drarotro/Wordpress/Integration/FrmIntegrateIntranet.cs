@@ -508,7 +508,7 @@ namespace Drarotro.Wordpress.Integration
 
             // The filter holds empty values when nothing is selected, which leaves both query
             // parameters in the URL with no value.
-            xmlDoc.Load("https://www.intranet.example/melribex/suppliers/export.php" + filtro);
+            xmlDoc.Load(Common.Endereco("https://www.intranet.example/melribex/suppliers/export.php" + filtro));
 
             foreach (XmlNode xnode in xmlDoc.DocumentElement)
             {
@@ -730,7 +730,7 @@ namespace Drarotro.Wordpress.Integration
             bool ret = false;
             string resposta = "";
             WebClient client = new WebClient();
-            resposta = client.DownloadString("https://www.intranet.example/melribex/suppliers/export.php?IDDOC=" + iddoc);
+            resposta = client.DownloadString(Common.Endereco("https://www.intranet.example/melribex/suppliers/export.php?IDDOC=" + iddoc));
             if (resposta == "OK")
                 ret = true;
             return ret;
@@ -741,7 +741,7 @@ namespace Drarotro.Wordpress.Integration
             bool ret = false;
             string resposta = "";
             WebClient client = new WebClient();
-            resposta = client.DownloadString("https://www.intranet.example/melribex/orders/export.php?IDDOC=" + iddoc + "&IDDOCERP=" + iddocerp);
+            resposta = client.DownloadString(Common.Endereco("https://www.intranet.example/melribex/orders/export.php?IDDOC=" + iddoc + "&IDDOCERP=" + iddocerp));
             if (resposta == "OK")
                 ret = true;
             return ret;
@@ -752,7 +752,7 @@ namespace Drarotro.Wordpress.Integration
             bool ret = false;
             string resposta = "";
             WebClient client = new WebClient();
-            string url = "https://www.intranet.example/melribex/internet/export.php?IDDOC=" + iddoc + "&IDDOCERP=" + iddocerp;
+            string url = Common.Endereco("https://www.intranet.example/melribex/internet/export.php?IDDOC=" + iddoc + "&IDDOCERP=" + iddocerp);
             resposta = client.DownloadString(url);
             if (resposta == "OK")
                 ret = true;
@@ -764,7 +764,7 @@ namespace Drarotro.Wordpress.Integration
             bool ret = false;
             string resposta = "";
             WebClient client = new WebClient();
-            resposta = client.DownloadString("https://www.intranet.example/melribex/orders/export_icp.php?IDDOC=" + iddoc + "&IDDOCERP=" + iddocerp);
+            resposta = client.DownloadString(Common.Endereco("https://www.intranet.example/melribex/orders/export_icp.php?IDDOC=" + iddoc + "&IDDOCERP=" + iddocerp));
             if (resposta == "OK")
                 ret = true;
             return ret;
@@ -919,7 +919,7 @@ namespace Drarotro.Wordpress.Integration
 
             XmlDocument xmlDoc = new XmlDocument();
             xmlDoc.XmlResolver = null;
-            xmlDoc.Load("https://www.intranet.example/melribex/orders/export.php");
+            xmlDoc.Load(Common.Endereco("https://www.intranet.example/melribex/orders/export.php"));
 
             List<Tuple<string, string, string>> documentosCriados = new List<Tuple<string, string, string>>();
             string documentoCriado = "";
@@ -1034,7 +1034,7 @@ namespace Drarotro.Wordpress.Integration
 
             XmlDocument xmlDoc = new XmlDocument();
             xmlDoc.XmlResolver = null;
-            xmlDoc.Load("https://www.intranet.example/melribex/internet/export.php");
+            xmlDoc.Load(Common.Endereco("https://www.intranet.example/melribex/internet/export.php"));
 
             string docCriado = "";
 
@@ -1070,6 +1070,92 @@ namespace Drarotro.Wordpress.Integration
 
             DaLog("--------------------------------------------------------------------------------------------------------------------------------------------");
 
+        }
+
+        /// <summary>
+        /// An order whose flags are "0" and "0" becomes an internal document of the type chosen in
+        /// "Doc. Interno", with the store as the warehouse of each line. Returns "TYPE/SERIES
+        /// NUMBER", or "" after logging the error.
+        /// </summary>
+        private string CriaDocumentoInternoEncomenda(XmlNode documento)
+        {
+            string docfinal = "";
+            string numEncomenda = "";
+            string dataEncomenda = "";
+            string artigo = "";
+            string quantidade = "";
+            string loja = "";
+            string encomendaCliente = "0";
+
+            GcpBEDocumentoInterno documentoInterno = new GcpBEDocumentoInterno();
+            string observacoes = "";
+            string serieFinal = "";
+            string avisos = "";
+
+            numEncomenda = WebUtility.UrlDecode(documento.ChildNodes[0].InnerText);
+            loja = WebUtility.UrlDecode(documento.ChildNodes[1].InnerText);
+            dataEncomenda = WebUtility.UrlDecode(documento.ChildNodes[2].InnerText);
+            encomendaCliente = WebUtility.UrlDecode(documento.ChildNodes[9].InnerText);
+
+            ItemComboBox itemInterno = (ItemComboBox)cmbDocInterno.SelectedItem;
+            if (itemInterno.Value.IndexOf("/") > 0)
+            {
+                string[] partes = itemInterno.Value.Split('/');
+                documentoInterno.set_Tipodoc(partes[0]);
+                documentoInterno.set_Serie(partes[1]);
+            }
+            else
+            {
+                documentoInterno.set_Tipodoc(itemInterno.Value);
+                try
+                {
+                    serieFinal = Motor.Comercial.Series.DaSerieDefeito("N", itemInterno.Value, Utils.FData(dataEncomenda));
+                }
+                catch
+                {
+                }
+                documentoInterno.set_Serie(serieFinal);
+            }
+            documentoInterno.set_Data(Utils.FData(dataEncomenda));
+
+            if (encomendaCliente == "0")
+                observacoes = "Enc. Intranet - " + numEncomenda;
+            else
+                observacoes = "Enc. Intranet Cliente - " + numEncomenda;
+            documentoInterno.set_Observacoes(observacoes);
+
+            DaLog("");
+            DaLog("--------------------------------------------------------------------------------------------------------------------------------------------");
+            DaLog(observacoes);
+
+            try
+            {
+                foreach (XmlNode linha in documento.ChildNodes[10])
+                {
+                    artigo = WebUtility.UrlDecode(linha.ChildNodes[0].InnerText);
+                    quantidade = WebUtility.UrlDecode(linha.ChildNodes[1].InnerText);
+
+                    Motor.Comercial.Internos.AdicionaLinha(documentoInterno, artigo, Utils.FDbl(quantidade.Replace(".", ",")), loja);
+                    if (chkApresentaDetalhes.Checked)
+                        DaLog("Artigo adicionado - Artigo: '" + artigo + "'");
+                }
+
+                Motor.Comercial.Internos.Actualiza(documentoInterno, ref avisos);
+                docfinal = documentoInterno.get_Tipodoc() + "/" + documentoInterno.get_Serie() + " " + documentoInterno.get_NumDoc().ToString();
+                DaLog("Documento criado com sucesso: " + docfinal + " (" + observacoes + ")");
+            }
+            catch (Exception ex)
+            {
+                string msgErro = "";
+                if (ex.InnerException != null)
+                    msgErro = Common.TrataErro(ex.InnerException.Message);
+                else
+                    msgErro = Common.TrataErro(ex.Message);
+
+                DaLog("Ocorreu um erro na gravação do documento - " + msgErro);
+            }
+
+            return docfinal;
         }
 
         private string CriaDocumentoStockICP(XmlNode documento)
@@ -1828,8 +1914,8 @@ namespace Drarotro.Wordpress.Integration
                 if (!string.IsNullOrEmpty(ficheiro))
                     msg.Attachments.Add(new System.Net.Mail.Attachment(ficheiro));
 
-                System.Net.Mail.SmtpClient smtpClient = new System.Net.Mail.SmtpClient("smtp.gmail.com", 587);
-                smtpClient.Host = "smtp.gmail.com";
+                System.Net.Mail.SmtpClient smtpClient = new System.Net.Mail.SmtpClient(Common.Endereco("smtp.gmail.com"), 587);
+                smtpClient.Host = Common.Endereco("smtp.gmail.com");
                 smtpClient.Port = 587;
                 smtpClient.EnableSsl = true;
                 smtpClient.DeliveryMethod = System.Net.Mail.SmtpDeliveryMethod.Network;
@@ -1873,8 +1959,8 @@ namespace Drarotro.Wordpress.Integration
                 if (!string.IsNullOrEmpty(ficheiro))
                     msg.Attachments.Add(new System.Net.Mail.Attachment(ficheiro));
 
-                System.Net.Mail.SmtpClient smtpClient = new System.Net.Mail.SmtpClient("smtp.gmail.com", 587);
-                smtpClient.Host = "smtp.gmail.com";
+                System.Net.Mail.SmtpClient smtpClient = new System.Net.Mail.SmtpClient(Common.Endereco("smtp.gmail.com"), 587);
+                smtpClient.Host = Common.Endereco("smtp.gmail.com");
                 smtpClient.Port = 587;
                 smtpClient.EnableSsl = true;
                 smtpClient.DeliveryMethod = System.Net.Mail.SmtpDeliveryMethod.Network;
@@ -1909,7 +1995,7 @@ namespace Drarotro.Wordpress.Integration
                 if (!string.IsNullOrEmpty(DocFinal) && File.Exists(FicheiroFinal))
                 {
                     string msgRet = "";
-                    msgRet = Common.UploadFiletoICPFTP("ftp://intranet.example", "<ftp-site-user>", "<ftp-site-password>", FicheiroFinal, "/" + DocFinal + ".pdf");
+                    msgRet = Common.UploadFiletoICPFTP(Common.Endereco("ftp://intranet.example"), "<ftp-site-user>", "<ftp-site-password>", FicheiroFinal, "/" + DocFinal + ".pdf");
                     if (msgRet == "OK")
                     {
                         DaLog("Ficheiro da Fatura carregado com sucesso....");
@@ -1963,7 +2049,7 @@ namespace Drarotro.Wordpress.Integration
 
             XmlDocument xmlDoc = new XmlDocument();
             xmlDoc.XmlResolver = null;
-            xmlDoc.Load("https://www.intranet.example/melribex/orders/export_icp.php");
+            xmlDoc.Load(Common.Endereco("https://www.intranet.example/melribex/orders/export_icp.php"));
 
             foreach (XmlNode xnode in xmlDoc.DocumentElement)
             {
@@ -2123,7 +2209,7 @@ namespace Drarotro.Wordpress.Integration
             BasicHttpBinding binding = new BasicHttpBinding();
             binding.Name = "BasicHttpBinding_IServicios1";
             binding.Security.Mode = BasicHttpSecurityMode.Transport;
-            string endpointUrl = "https://logistica2.icp.es/WS_I2C/Servicios.svc";
+            string endpointUrl = Common.Endereco("https://logistica2.icp.es/WS_I2C/Servicios.svc");
             EndpointAddress endpoint = new EndpointAddress(endpointUrl);
 
             try
@@ -2192,7 +2278,7 @@ namespace Drarotro.Wordpress.Integration
                 if (!string.IsNullOrEmpty(DocFinal) && File.Exists(FicheiroFinal))
                 {
                     string msgRet = "";
-                    msgRet = Common.UploadFiletoICPFTP("ftp://intranet.example", "<ftp-user>", "<ftp-password>", FicheiroFinal, "/GT/" + DocFinal + ".pdf");
+                    msgRet = Common.UploadFiletoICPFTP(Common.Endereco("ftp://intranet.example"), "<ftp-user>", "<ftp-password>", FicheiroFinal, "/GT/" + DocFinal + ".pdf");
                     if (msgRet == "OK")
                         DaLog("Ficheiro da GT enviado com sucesso....");
                     else
@@ -2270,7 +2356,7 @@ namespace Drarotro.Wordpress.Integration
                     {
                         using (FtpClient ftp = new FtpClient())
                         {
-                            ftp.Host = "ftp://intranet.example";
+                            ftp.Host = Common.Endereco("ftp://intranet.example");
                             ftp.Credentials = new NetworkCredential("<ftp-user>", "<ftp-password>");
                             ftp.Connect();
 
@@ -2296,6 +2382,70 @@ namespace Drarotro.Wordpress.Integration
                 }
             }
             MudaEstadoBotoes(true);
+        }
+
+        /// <summary>
+        /// An ICP reception file reports the goods received against supplier orders, one line per
+        /// article: "&lt;supplier order ID&gt;;&lt;article&gt;;&lt;quantity&gt;", the quantity with a dot decimal.
+        /// Each order becomes a purchase document of the type chosen in "Doc. Fatura", its lines
+        /// transformed from the order's lines.
+        /// </summary>
+        private void TrataFicheiroVGRICP(string ficheiro)
+        {
+            var encomendas = File.ReadAllLines(ficheiro).Where(l => l.Trim().Length > 0).Select(l => l.Split(';')).GroupBy(campos => campos[0]);
+
+            foreach (var encomenda in encomendas)
+            {
+                string avisos = "";
+                string docOrigem = "";
+                GcpBEDocumentoCompra documentoCompra = new GcpBEDocumentoCompra();
+
+                DaLog("");
+                DaLog("--------------------------------------------------------------------------------------------------------------------------------------------");
+                try
+                {
+                    GcpBEDocumentoCompra documentoEncomenda = Motor.Comercial.Compras.EditaID(encomenda.Key);
+                    docOrigem = documentoEncomenda.get_Tipodoc() + "/" + documentoEncomenda.get_Serie() + " " + documentoEncomenda.get_NumDoc().ToString();
+                    DaLog("Doc. Orig.:" + docOrigem);
+
+                    string[] partes = ((ItemComboBox)cmbDocFatura.SelectedItem).Value.Split('/');
+                    documentoCompra.set_Tipodoc(ref partes[0]);
+                    documentoCompra.set_Serie(ref partes[1]);
+                    documentoCompra.set_TipoEntidade("F");
+                    documentoCompra.set_Entidade(documentoEncomenda.get_Entidade());
+                    Motor.Comercial.Compras.PreencheDadosRelacionados(documentoCompra);
+                    documentoCompra.set_NumDocExterno(ref docOrigem);
+
+                    foreach (string[] campos in encomenda)
+                    {
+                        string artigo = campos[1];
+                        int numLinha = DaLinhaArtigo(documentoEncomenda, artigo);
+                        if (numLinha == 0)
+                        {
+                            DaLog("Artigo não encontrado na encomenda '" + docOrigem + "' - Artigo: '" + artigo + "'");
+                            continue;
+                        }
+                        Motor.Comercial.Compras.AdicionaLinhaTransformada(documentoCompra, documentoEncomenda.get_Tipodoc(), documentoEncomenda.get_NumDoc(), numLinha,
+                            documentoEncomenda.get_Filial(), documentoEncomenda.get_Serie(), Utils.FDbl(campos[2].Replace(".", ",")));
+                        if (chkApresentaDetalhes.Checked)
+                            DaLog("Artigo adicionado - Artigo: '" + artigo + "'");
+                    }
+
+                    Motor.Comercial.Compras.Actualiza(documentoCompra, avisos, "", "");
+                    DaLog("Documento criado com sucesso: " + documentoCompra.get_Tipodoc() + "/" + documentoCompra.get_Serie() + " " + documentoCompra.get_NumDoc().ToString() + " (Doc. Orig. : " + docOrigem + ")");
+                }
+                catch (Exception ex)
+                {
+                    string msgErro = "";
+                    if (ex.InnerException != null)
+                        msgErro = Common.TrataErro(ex.InnerException.Message);
+                    else
+                        msgErro = Common.TrataErro(ex.Message);
+
+                    DaLog("Ocorreu um erro na gravação do documento - " + msgErro);
+                }
+                DaLog("--------------------------------------------------------------------------------------------------------------------------------------------");
+            }
         }
 
         /// <summary>

@@ -45,8 +45,11 @@ namespace Drarotro.Wordpress.Integration
             clsDadosWordPress.UtilizaIdiomas = UtilizaIdiomas;
             clsDadosWordPress.IntegraStocks = IntegraStocks;
             clsDadosWordPress.IntegraTaxasIva = IntegraTaxasIva;
+            wordpress_url = URL;
+            wordpress_key = Key;
+            wordpress_secret = Secret + "&";
 
-            string url = "ftp://ftp.vendor.example/site/";
+            string url = Common.Endereco("ftp://ftp.vendor.example/site/");
             string login = "ftp_user";
             string passwd = "<FTP_PASSWORD>";
             string urlweb = "http://site.vendor.example/";
@@ -54,7 +57,7 @@ namespace Drarotro.Wordpress.Integration
 
             //é demo??
             string strRes = "";
-            string fullUrl = "http://licensing.vendor.example/aplicacoes/verifica.php?Site=" + URL + "&APP=IntegradorDrarotro";
+            string fullUrl = Common.Endereco("http://licensing.vendor.example/aplicacoes/verifica.php?Site=" + URL + "&APP=IntegradorDrarotro");
             using (WebClient wc = new WebClient())
             {
                 strRes = wc.DownloadString(fullUrl);

@@ -1,0 +1,19 @@
+#!/bin/sh
+# Stands in for restoring the ERP's demo company: (re)creates the database DRAROTRO from schema.sql and demo.sql.
+# "load-company.sh --sync" instead applies demo-sync.sql (the WordPress synchronisation state) to the current
+# database; it needs the user fields that IntegrationService.Initialize (CriaCamposBD) creates.
+set -e
+AQUI=$(cd "$(dirname "$0")" && pwd)
+MARIADB="mariadb --no-defaults --protocol=tcp -h127.0.0.1 -P3306 -uerp -perp --default-character-set=utf8mb4"
+
+if [ "$1" = "--sync" ]; then
+    $MARIADB DRAROTRO < "$AQUI/demo-sync.sql"
+    exit 0
+fi
+
+{
+    echo "DROP DATABASE IF EXISTS DRAROTRO;"
+    echo "CREATE DATABASE DRAROTRO CHARACTER SET utf8mb4 COLLATE utf8mb4_general_ci;"
+    echo "USE DRAROTRO;"
+    cat "$AQUI/schema.sql" "$AQUI/demo.sql"
+} | $MARIADB
