@@ -75,7 +75,7 @@ namespace Drarotro.Wordpress.Integration.Tests
 
         private static string ProcuraRaiz()
         {
-            string pasta = Path.GetDirectoryName(typeof(Erp).Assembly.Location);
+            string pasta = Path.GetDirectoryName(new Uri(typeof(Erp).Assembly.CodeBase).LocalPath);
             while (!File.Exists(Path.Combine(pasta, "Drarotro.Wordpress.Integration.slnx")))
                 pasta = Path.GetDirectoryName(pasta);
             return pasta;

@@ -79,7 +79,7 @@ namespace Drarotro.Wordpress.Integration.Tests
             Assert.Equal(",DI/A", Valores("cmbDocInterno"));
             Assert.Equal(",TRA/A", Valores("cmbDocTransf"));
             Assert.Equal(",FA/A", Valores("cmbDocVenda"));
-            Assert.Equal(",GR/A", Valores("cmbDocVendaGuia"));
+            Assert.Equal(",GR/A,GT/A", Valores("cmbDocVendaGuia"));
             Assert.Equal(",1,100,20", Valores("cmbFornecedor"));
             Assert.Contains("LJ01", Valores("cmbArmazem"));
 
