@@ -153,7 +153,7 @@ namespace Interop.ErpBS900
             if (string.IsNullOrEmpty(artigo.get_UnidadeBase()))
                 dados["UnidadeBase"] = "UN";
             if (string.IsNullOrEmpty(artigo.get_IVA()))
-                dados["Iva"] = ligacao.Valor("SELECT IvaPortes FROM Parametros");
+                dados["Iva"] = ligacao.Valor("SELECT IvaDefeito FROM Parametros");
             dados["DataCriacao"] = DateTime.Now;
 
             using (MySqlConnector.MySqlConnection ligacaoBD = ligacao.Abre())

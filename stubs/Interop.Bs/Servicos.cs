@@ -105,7 +105,6 @@ namespace Interop.ErpBS900
                 throw new COMException("O documento de compra com o Id '" + ID + "' não existe.");
 
             GcpBEDocumentoCompraClass documento = Ligacao.Entidade<GcpBEDocumentoCompraClass>(carregado.Item1);
-            documento.Define("Tipodoc", carregado.Item1["TipoDoc"]);
             foreach (string campo in new[] { "TipoEntidadeEntrega", "EntidadeDescarga", "UsaMoradaAlternativaEntrega", "MoradaAlternativaEntrega", "MoradaCarga",
                 "CodPostalCarga", "CodPostalLocalidadeCarga", "LocalidadeCarga", "PaisCarga", "MoradaEntrega", "CodPostalEntrega", "CodPostalLocalidadeEntrega",
                 "LocalidadeEntrega", "PaisEntrega" })

@@ -1,8 +1,8 @@
 -- Stands in for the Drarotro ERP's demo company DRAROTRO: the data of the demo company contract (notes/RULES.md).
 -- No user field that IntegrationService.CriaCamposBD creates is set here (see demo-sync.sql for the synchronisation state).
 
--- The transport guides made from stock transfers are sales documents of type GT; shipping lines carry VAT 23.
-INSERT INTO Parametros (ClienteVD, ArmazemSugestao, MoedaBase, IvaPortes, TipoDocBensCirculacao) VALUES ('VD', 'A1', 'EUR', '23', 'GT');
+-- Shipping lines and new articles carry VAT 23; the transport guides made from stock transfers are sales documents of type GT.
+INSERT INTO Parametros (ClienteVD, ArmazemSugestao, MoedaBase, IvaPortes, IvaDefeito, TipoDocBensCirculacao) VALUES ('VD', 'A1', 'EUR', '23', '23', 'GT');
 
 INSERT INTO StdCamposVar (Tabela, Campo, Descricao, Query, Texto, Visivel, Ordem, ValorDefeito, ExportarTTE) VALUES
 ('Artigo', 'CDU_ComprimentoWoo', 'Comprimento (WooCommerce)', '', 'Comprimento', 1, 1, NULL, 0),

@@ -6,6 +6,10 @@ set -e
 AQUI=$(cd "$(dirname "$0")" && pwd)
 MARIADB="mariadb --no-defaults --protocol=tcp -h127.0.0.1 -P3306 -uerp -perp --default-character-set=utf8mb4"
 
+# One load at a time: a second caller waits for the first instead of dropping the database under it.
+exec 9>/tmp/erp-load-company.lock
+flock 9
+
 if [ "$1" = "--sync" ]; then
     $MARIADB DRAROTRO < "$AQUI/demo-sync.sql"
     exit 0

@@ -8,6 +8,7 @@ CREATE TABLE Parametros (
     ArmazemSugestao VARCHAR(5) NULL,
     MoedaBase VARCHAR(3) NULL,
     IvaPortes VARCHAR(5) NULL,
+    IvaDefeito VARCHAR(5) NULL,
     TipoDocBensCirculacao VARCHAR(5) NULL
 );
 

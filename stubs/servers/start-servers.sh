@@ -40,13 +40,18 @@ chmod 600 "$CERTS/ca.key" "$CERTS/localhost.key"
 if ! cmp -s "$CERTS/ca.crt" "$CA_SISTEMA"; then
     cp "$CERTS/ca.crt" "$CA_SISTEMA"
     update-ca-certificates >/dev/null 2>&1
+    # ca-certificates-mono's hook runs cert-sync but ignores its failure: run it again, loudly.
+    if command -v cert-sync >/dev/null; then
+        cert-sync --quiet /etc/ssl/certs/ca-certificates.crt
+    fi
 fi
 
 # -- stop the servers this script started before --
 mkdir -p "$ESTADO"
 if [ -s "$ESTADO/servers.pid" ]; then
     PID_ANTIGO=$(cat "$ESTADO/servers.pid")
-    if kill -0 "$PID_ANTIGO" 2>/dev/null; then
+    # Only that pid, and only while it is still servers.py (a stale file may name another process).
+    if kill -0 "$PID_ANTIGO" 2>/dev/null && grep -q "servers.py" "/proc/$PID_ANTIGO/cmdline" 2>/dev/null; then
         kill "$PID_ANTIGO"
         for _ in $(seq 50); do
             kill -0 "$PID_ANTIGO" 2>/dev/null || break

@@ -10,12 +10,15 @@ namespace Drarotro.Wordpress.Integration.Tests
     /// </summary>
     public static class Janelas
     {
+        /// <summary>The service that opened the last WordPress window.</summary>
+        public static IntegrationService Servico;
+
         public static FrmImportWordpress AbreWordpress(out ErpBS motor)
         {
             ErpBSClass empresa = Erp.AbreEmpresa();
             ErpBS motorErp = empresa;
             StdBSInterfPub plataforma = new StdBSInterfPubClass(empresa);
-            var servico = new IntegrationService();
+            var servico = Servico = new IntegrationService();
             servico.Initialize(Erp.Setting("Loja.URL"), Erp.Setting("Loja.Key"), Erp.Setting("Loja.Secret"), Erp.Setting("Loja.Utilizador"),
                 Erp.Setting("Loja.Password"), motorErp, Erp.Setting("Loja.TabelaPVP"), Erp.Setting("Loja.TabelaPVPPromo"), false, true, true);
             Ui.Executa(() =>
