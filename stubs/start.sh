@@ -3,6 +3,16 @@
 # through the host program as the ERP would.
 set -euo pipefail
 here=$(cd "$(dirname "$0")" && pwd)
+# The ERP machine's Mono configuration: transactions may last an hour, as the plug-in's transactions expect (on .NET
+# Framework it raises the cap itself through a private field that Mono does not have).
+if [ ! -f /tmp/drarotro-mono/mono/4.5/machine.config ]; then
+    rm -rf /tmp/drarotro-mono && mkdir -p /tmp/drarotro-mono && cp -r /etc/mono /tmp/drarotro-mono/
+    sed -i 's|</configuration>|  <system.transactions><machineSettings maxTimeout="01:00:00" /></system.transactions>\n</configuration>|' \
+        /tmp/drarotro-mono/mono/4.5/machine.config
+fi
+export MONO_CFG_DIR=/tmp/drarotro-mono
+# The ERP runs in Portuguese: the plug-in reads numbers such as "1,23" with the current culture.
+export LANG=pt_PT.UTF-8
 bash "$here/erp/start-db.sh"
 bash "$here/servers/start-servers.sh"
 if [ -z "${DISPLAY:-}" ]; then

@@ -4,5 +4,5 @@ set -euo pipefail
 cd "$(dirname "$0")/.."
 bash stubs/install.sh
 bash stubs/start.sh
-export DISPLAY=${DISPLAY:-:99} MONO_IOMAP=all
+export DISPLAY=${DISPLAY:-:99} MONO_IOMAP=all MONO_CFG_DIR=/tmp/drarotro-mono LANG=pt_PT.UTF-8
 dotnet test Drarotro.Wordpress.Integration.slnx -nologo

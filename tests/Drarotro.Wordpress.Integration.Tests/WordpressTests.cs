@@ -106,7 +106,7 @@ namespace Drarotro.Wordpress.Integration.Tests
             Assert.Equal(5, produtos.Count);
             var a001 = produtos.Com("sku", "A001");
             Assert.Equal(a001["id"].ToString(), Valor("select CDU_IDWordpress from Artigo where Artigo='A001'"));
-            Assert.Equal("29.9", a001["regular_price"].ToString().Replace(",", "."));
+            Assert.Equal(29.90m, decimal.Parse(a001["regular_price"].ToString(), System.Globalization.CultureInfo.InvariantCulture));
             Assert.Equal(new[] { "F01", "S01" }, Nomes(a001["categories"]));
             Assert.Equal(new[] { "M01" }, Nomes(a001["tags"]));
             Assert.Equal(Valor("select CDU_IDWordpressClass from Iva where Iva='23'"), a001["tax_class"].ToString());

@@ -1128,18 +1128,19 @@ namespace Drarotro.Wordpress.Integration
             DaLog("--------------------------------------------------------------------------------------------------------------------------------------------");
             DaLog(observacoes);
 
+            foreach (XmlNode linha in documento.ChildNodes[10])
+            {
+                artigo = WebUtility.UrlDecode(linha.ChildNodes[0].InnerText);
+                quantidade = WebUtility.UrlDecode(linha.ChildNodes[1].InnerText);
+
+                // Each line takes the store as its warehouse.
+                Motor.Comercial.Internos.AdicionaLinha(documentoInterno, artigo, Utils.FDbl(quantidade.Replace(".", ",")), loja);
+                if (chkApresentaDetalhes.Checked)
+                    DaLog("Artigo adicionado - Artigo: '" + artigo + "'");
+            }
+
             try
             {
-                foreach (XmlNode linha in documento.ChildNodes[10])
-                {
-                    artigo = WebUtility.UrlDecode(linha.ChildNodes[0].InnerText);
-                    quantidade = WebUtility.UrlDecode(linha.ChildNodes[1].InnerText);
-
-                    Motor.Comercial.Internos.AdicionaLinha(documentoInterno, artigo, Utils.FDbl(quantidade.Replace(".", ",")), loja);
-                    if (chkApresentaDetalhes.Checked)
-                        DaLog("Artigo adicionado - Artigo: '" + artigo + "'");
-                }
-
                 Motor.Comercial.Internos.Actualiza(documentoInterno, ref avisos);
                 docfinal = documentoInterno.get_Tipodoc() + "/" + documentoInterno.get_Serie() + " " + documentoInterno.get_NumDoc().ToString();
                 DaLog("Documento criado com sucesso: " + docfinal + " (" + observacoes + ")");
@@ -2616,7 +2617,7 @@ namespace Drarotro.Wordpress.Integration
             // 
             // BtnFornecedoresICP
             // 
-            this.BtnFornecedoresICP.Enabled = false;
+            this.BtnFornecedoresICP.Enabled = true;
             this.BtnFornecedoresICP.Location = new System.Drawing.Point(23, 143);
             this.BtnFornecedoresICP.Name = "BtnFornecedoresICP";
             this.BtnFornecedoresICP.Size = new System.Drawing.Size(184, 33);
