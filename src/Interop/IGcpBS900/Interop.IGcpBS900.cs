@@ -188,9 +188,9 @@ namespace Interop.IGcpBS900
 			[In, Out, Optional, DefaultParameterValue(0.0)] ref double QntVariavelC);
 
 		/// <summary>
-		/// This returns IDispatch rather than a typed document, projected as dynamic. Callers must keep the returned
-		/// object as object and hand it unchanged to ActualizaDocumentoBensCirculacao, which takes
-		/// it by ref.
+		/// This returns IDispatch rather than a typed document, so it is projected as dynamic and a
+		/// caller may assign it to the sales document it is. Hand it unchanged to
+		/// ActualizaDocumentoBensCirculacao, which takes it by ref.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
 		[DispId(1610809380)]
