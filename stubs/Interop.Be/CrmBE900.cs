@@ -8,12 +8,9 @@ namespace Interop.CrmBE900
     public class CrmBEContacto : StdBEEntidade
     {
         public string get_ID() { return Texto("Id"); }
-        public string get_Contacto() { return Texto("Contacto"); }
-        public string get_Nome() { return Texto("Nome"); }
         public string get_Email() { return Texto("Email"); }
         public string get_EmailAssist() { return Texto("EmailAssist"); }
         public string get_EmailResid() { return Texto("EmailResid"); }
-        public string get_Telefone() { return Texto("Telefone"); }
     }
 
     public class CrmBEContactos : IEnumerable

@@ -23,7 +23,6 @@ namespace Interop.GcpBE900
 
     public class GcpBESubFamilia : StdBEEntidade
     {
-        public string get_Familia() { return Texto("Familia"); }
         public string get_SubFamilia() { return Texto("SubFamilia"); }
         public string get_Descricao() { return Texto("Descricao"); }
         public StdBECampos get_CamposUtil() { return CamposUtil(); }
@@ -48,15 +47,9 @@ namespace Interop.GcpBE900
         string get_CodBarras();
         void set_CodBarras(ref string valor);
         string get_Familia();
-        void set_Familia(ref string valor);
         string get_SubFamilia();
-        void set_SubFamilia(ref string valor);
         string get_Marca();
-        void set_Marca(ref string valor);
-        string get_IVA();
-        void set_IVA(ref string valor);
         string get_UnidadeBase();
-        void set_UnidadeBase(ref string valor);
         double get_Peso();
         double get_StkActual();
         string get_ArtigoSubstituto();
@@ -73,15 +66,10 @@ namespace Interop.GcpBE900
         public string get_CodBarras() { return Texto("CodBarras"); }
         public void set_CodBarras(ref string valor) { Define("CodBarras", valor); }
         public string get_Familia() { return Texto("Familia"); }
-        public void set_Familia(ref string valor) { Define("Familia", valor); }
         public string get_SubFamilia() { return Texto("SubFamilia"); }
-        public void set_SubFamilia(ref string valor) { Define("SubFamilia", valor); }
         public string get_Marca() { return Texto("Marca"); }
-        public void set_Marca(ref string valor) { Define("Marca", valor); }
         public string get_IVA() { return Texto("Iva"); }
-        public void set_IVA(ref string valor) { Define("Iva", valor); }
         public string get_UnidadeBase() { return Texto("UnidadeBase"); }
-        public void set_UnidadeBase(ref string valor) { Define("UnidadeBase", valor); }
         public double get_Peso() { return Numero("Peso"); }
         public double get_StkActual() { return Numero("StkActual"); }
         public string get_ArtigoSubstituto() { return Texto("ArtigoSubstituto"); }
@@ -92,7 +80,6 @@ namespace Interop.GcpBE900
     /// <summary>The prices (PVP1-PVP6) of an article in a currency and unit.</summary>
     public class GcpBEArtigoMoeda : StdBEEntidade
     {
-        public string get_Artigo() { return Texto("Artigo"); }
         public double get_PVP1() { return Numero("PVP1"); }
         public double get_PVP2() { return Numero("PVP2"); }
         public double get_PVP3() { return Numero("PVP3"); }
@@ -125,17 +112,13 @@ namespace Interop.GcpBE900
         public string get_Morada2() { return Texto("Fac_Mor2"); }
         public string get_Localidade() { return Texto("Fac_Local"); }
         public string get_CodigoPostal() { return Texto("Fac_Cp"); }
-        public string get_LocalidadeCodigoPostal() { return Texto("Fac_Cploc"); }
         public string get_Telefone() { return Texto("Fac_Tel"); }
         public string get_Pais() { return Texto("Pais"); }
-        public string get_NumContribuinte() { return Texto("NumContrib"); }
         public StdBECampos get_CamposUtil() { return CamposUtil(); }
     }
 
     public class GcpBEArmazem : StdBEEntidade
     {
-        public string get_Armazem() { return Texto("Armazem"); }
-        public string get_Descricao() { return Texto("Descricao"); }
         public string get_Morada() { return Texto("Morada"); }
         public string get_Localidade() { return Texto("Localidade"); }
         public string get_CodigoPostal() { return Texto("Cp"); }
@@ -146,18 +129,18 @@ namespace Interop.GcpBE900
     /// <summary>The loading and delivery data of a document (saved with its header).</summary>
     public class GcpBECargaDescarga : StdBEEntidade
     {
-        public string TipoEntidadeEntrega { get { return Texto("TipoEntidadeEntrega"); } set { Define("TipoEntidadeEntrega", value); } }
-        public string EntidadeDescarga { get { return Texto("EntidadeDescarga"); } set { Define("EntidadeDescarga", value); } }
-        public string MoradaCarga { get { return Texto("MoradaCarga"); } set { Define("MoradaCarga", value); } }
-        public string CodPostalCarga { get { return Texto("CodPostalCarga"); } set { Define("CodPostalCarga", value); } }
-        public string CodPostalLocalidadeCarga { get { return Texto("CodPostalLocalidadeCarga"); } set { Define("CodPostalLocalidadeCarga", value); } }
-        public string LocalidadeCarga { get { return Texto("LocalidadeCarga"); } set { Define("LocalidadeCarga", value); } }
-        public string PaisCarga { get { return Texto("PaisCarga"); } set { Define("PaisCarga", value); } }
+        public string TipoEntidadeEntrega { set { Define("TipoEntidadeEntrega", value); } }
+        public string EntidadeDescarga { set { Define("EntidadeDescarga", value); } }
+        public string MoradaCarga { set { Define("MoradaCarga", value); } }
+        public string CodPostalCarga { set { Define("CodPostalCarga", value); } }
+        public string CodPostalLocalidadeCarga { set { Define("CodPostalLocalidadeCarga", value); } }
+        public string LocalidadeCarga { set { Define("LocalidadeCarga", value); } }
+        public string PaisCarga { set { Define("PaisCarga", value); } }
         public string MoradaEntrega { get { return Texto("MoradaEntrega"); } set { Define("MoradaEntrega", value); } }
         public string CodPostalEntrega { get { return Texto("CodPostalEntrega"); } set { Define("CodPostalEntrega", value); } }
         public string CodPostalLocalidadeEntrega { get { return Texto("CodPostalLocalidadeEntrega"); } set { Define("CodPostalLocalidadeEntrega", value); } }
-        public string LocalidadeEntrega { get { return Texto("LocalidadeEntrega"); } set { Define("LocalidadeEntrega", value); } }
-        public string PaisEntrega { get { return Texto("PaisEntrega"); } set { Define("PaisEntrega", value); } }
+        public string LocalidadeEntrega { set { Define("LocalidadeEntrega", value); } }
+        public string PaisEntrega { set { Define("PaisEntrega", value); } }
 
         public void set_UsaMoradaAlternativaEntrega(bool valor) { Define("UsaMoradaAlternativaEntrega", valor); }
         public void set_MoradaAlternativaEntrega(string valor) { Define("MoradaAlternativaEntrega", valor); }

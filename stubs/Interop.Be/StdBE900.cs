@@ -104,11 +104,6 @@ namespace Interop.StdBE900
                 posicao++;
         }
 
-        public int NumLinhas()
-        {
-            return linhas.Count;
-        }
-
         public object Valor(object Indice)
         {
             if (NoFim())

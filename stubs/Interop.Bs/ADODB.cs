@@ -6,8 +6,7 @@ namespace ADODB
 {
     public enum CommandTypeEnum
     {
-        adCmdUnspecified = -1,
-        adCmdText = 1
+        adCmdUnspecified = -1
     }
 
     public interface Connection

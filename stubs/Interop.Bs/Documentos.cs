@@ -13,11 +13,10 @@ namespace Interop.ErpBS900
     /// <summary>Where the documents of one module live: types, series, header and line tables.</summary>
     internal sealed class ModuloDocumentos
     {
-        public readonly string Codigo, TabelaTipos, TabelaSeries, TabelaCabec, TabelaLinhas, ColunaCabec, TipoEntidadeDefeito;
+        public readonly string TabelaTipos, TabelaSeries, TabelaCabec, TabelaLinhas, ColunaCabec, TipoEntidadeDefeito;
 
-        public ModuloDocumentos(string codigo, string tabelaTipos, string tabelaSeries, string tabelaCabec, string tabelaLinhas, string colunaCabec, string tipoEntidadeDefeito)
+        public ModuloDocumentos(string tabelaTipos, string tabelaSeries, string tabelaCabec, string tabelaLinhas, string colunaCabec, string tipoEntidadeDefeito)
         {
-            Codigo = codigo;
             TabelaTipos = tabelaTipos;
             TabelaSeries = tabelaSeries;
             TabelaCabec = tabelaCabec;
@@ -32,10 +31,10 @@ namespace Interop.ErpBS900
 
     internal sealed class MotorDocumentos
     {
-        internal static readonly ModuloDocumentos Vendas = new ModuloDocumentos("V", "DocumentosVenda", "SeriesVendas", "CabecDoc", "LinhasDoc", "IdCabecDoc", "C");
-        internal static readonly ModuloDocumentos Compras = new ModuloDocumentos("C", "DocumentosCompra", "SeriesCompras", "CabecCompras", "LinhasCompras", "IdCabecCompras", "F");
-        internal static readonly ModuloDocumentos Stocks = new ModuloDocumentos("S", "DocumentosStk", "SeriesStocks", "CabecStk", "LinhasStk", "IdCabecStk", "C");
-        internal static readonly ModuloDocumentos Internos = new ModuloDocumentos("N", "DocumentosInternos", "SeriesInternos", "CabecInternos", "LinhasInternos", "IdCabecInternos", "C");
+        internal static readonly ModuloDocumentos Vendas = new ModuloDocumentos("DocumentosVenda", "SeriesVendas", "CabecDoc", "LinhasDoc", "IdCabecDoc", "C");
+        internal static readonly ModuloDocumentos Compras = new ModuloDocumentos("DocumentosCompra", "SeriesCompras", "CabecCompras", "LinhasCompras", "IdCabecCompras", "F");
+        internal static readonly ModuloDocumentos Stocks = new ModuloDocumentos("DocumentosStk", "SeriesStocks", "CabecStk", "LinhasStk", "IdCabecStk", "C");
+        internal static readonly ModuloDocumentos Internos = new ModuloDocumentos("DocumentosInternos", "SeriesInternos", "CabecInternos", "LinhasInternos", "IdCabecInternos", "C");
 
         internal readonly ErpBSClass Motor;
         internal readonly Ligacao Ligacao;

@@ -20,22 +20,17 @@ namespace Interop.ErpBS900
 
     /// <summary>
     /// Opens the company whose database the connection string names. The company data folder (attachments in
-    /// ANEXOS) is percursoDados, or the environment variable DRAROTRO_DADOS, or stubs/erp/data of the repository
-    /// that holds the running program.
+    /// ANEXOS) is stubs/erp/data of the repository that holds the running program.
     /// </summary>
     public class ErpBSClass : ErpBS
     {
         internal readonly Ligacao Ligacao;
         internal readonly string PercursoDados;
 
-        public ErpBSClass(string connectionString) : this(connectionString, null)
-        {
-        }
-
-        public ErpBSClass(string connectionString, string percursoDados)
+        public ErpBSClass(string connectionString)
         {
             Ligacao = new Ligacao(connectionString);
-            PercursoDados = PercursoDadosDefeito(percursoDados);
+            PercursoDados = PercursoDadosDefeito();
             Comercial = new GcpBSComercial(this);
             CRM = new CrmBS(Ligacao);
             DSO = new ErpBSDSO(this);
@@ -52,18 +47,12 @@ namespace Interop.ErpBS900
             return Ligacao.Lista(TraducaoSql.Traduz(Query));
         }
 
-        private static string PercursoDadosDefeito(string percursoDados)
+        private static string PercursoDadosDefeito()
         {
-            if (string.IsNullOrEmpty(percursoDados))
-                percursoDados = Environment.GetEnvironmentVariable("DRAROTRO_DADOS");
-            if (string.IsNullOrEmpty(percursoDados))
-            {
-                DirectoryInfo pasta = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
-                while (pasta != null && !Directory.Exists(Path.Combine(pasta.FullName, "stubs", "erp", "data")))
-                    pasta = pasta.Parent;
-                percursoDados = pasta == null ? Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data") : Path.Combine(pasta.FullName, "stubs", "erp", "data");
-            }
-            return Path.GetFullPath(percursoDados).TrimEnd(Path.DirectorySeparatorChar);
+            DirectoryInfo pasta = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
+            while (!Directory.Exists(Path.Combine(pasta.FullName, "stubs", "erp", "data")))
+                pasta = pasta.Parent;
+            return Path.Combine(pasta.FullName, "stubs", "erp", "data");
         }
     }
 

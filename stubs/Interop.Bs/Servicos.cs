@@ -261,9 +261,6 @@ namespace Interop.ErpBS900
     [ComImport, Guid("E7393453-1237-4CB6-9FA6-5AEB51B7CA7E")]
     public interface GcpBSInternos
     {
-        /// <summary>Fills the header from its entity (TipoEntidade "C" or "F", when it has one), date and branch.</summary>
-        GcpBEDocumentoInterno PreencheDadosRelacionados(ref GcpBEDocumentoInterno clsDocInterno);
-
         /// <summary>Adds an article line; no warehouse means the suggested one.</summary>
         GcpBEDocumentoInterno AdicionaLinha(ref GcpBEDocumentoInterno clsDocInterno, ref string Artigo,
             [Optional, DefaultParameterValue(1.0)] ref double Quantidade,
@@ -285,12 +282,6 @@ namespace Interop.ErpBS900
         private readonly MotorDocumentos documentos;
 
         internal GcpBSInternosClass(MotorDocumentos documentos) { this.documentos = documentos; }
-
-        public GcpBEDocumentoInterno PreencheDadosRelacionados(ref GcpBEDocumentoInterno clsDocInterno)
-        {
-            documentos.PreencheDados(MotorDocumentos.Internos, (GcpBEDocumentoInternoClass)clsDocInterno);
-            return clsDocInterno;
-        }
 
         public GcpBEDocumentoInterno AdicionaLinha(ref GcpBEDocumentoInterno clsDocInterno, ref string Artigo, ref double Quantidade, ref string Armazem,
             ref string Localizacao, ref double PrecoUnitario, ref double Desconto, ref string Lote)
