@@ -1,6 +1,7 @@
 // Stand-in for the ERP host program: opens the stand-in company and calls the plug-in as the ERP does.
 using System;
 using System.Configuration;
+using System.Threading;
 using System.Windows.Forms;
 using Drarotro.Wordpress.Integration;
 using Interop.ErpBS900;
@@ -19,6 +20,8 @@ namespace ErpHost
                 return 2;
             }
 
+            // Mono completes socket reads (FluentFTP's, WCF's TLS) on pool threads: keep enough of them ready.
+            ThreadPool.SetMinThreads(64, 64);
             ErpBSClass empresa = new ErpBSClass(ConfigurationManager.ConnectionStrings["Empresa"].ConnectionString);
             ErpBS motor = empresa;
             StdBSInterfPub plataforma = new StdBSInterfPubClass(empresa);

@@ -95,6 +95,8 @@ namespace Drarotro.Wordpress.Integration.Tests
 
         static Ui()
         {
+            // Mono completes socket reads (FluentFTP's, WCF's TLS) on pool threads: keep enough of them ready.
+            ThreadPool.SetMinThreads(64, 64);
             Form criada = null;
             var pronta = new ManualResetEvent(false);
             var thread = new Thread(() =>
