@@ -1,5 +1,5 @@
--- Stands in for the Drarotro ERP's demo company DRAROTRO: the data of the demo company contract (notes/RULES.md).
--- No user field that IntegrationService.CriaCamposBD creates is set here (see demo-sync.sql for the synchronisation state).
+-- Stands in for the Drarotro ERP's demo company DRAROTRO (README, "The demo company").
+-- No user field that IntegrationService.CriaCamposBD creates is set here: Initialize creates them.
 
 -- Shipping lines and new articles carry VAT 23; the transport guides made from stock transfers are sales documents of type GT.
 INSERT INTO Parametros (ClienteVD, ArmazemSugestao, MoedaBase, IvaPortes, IvaDefeito, TipoDocBensCirculacao) VALUES ('VD', 'A1', 'EUR', '23', '23', 'GT');
@@ -131,7 +131,7 @@ INSERT INTO LinhasCompras (Id, IdCabecCompras, NumLinha, TipoLinha, Artigo, Desc
 ('11111111-2222-3333-4444-000000000001', '11111111-2222-3333-4444-555555555555', 1, 'Artigo', 'A001', 'Ração Cão Adulto 10kg', 10, 0, 'UN', 18.5, 0, '23', 23, 'A1', 'A1', 185, 0, 42.55, 185),
 ('11111111-2222-3333-4444-000000000002', '11111111-2222-3333-4444-555555555555', 2, 'Artigo', 'A002', 'Ração Gato 2kg', 5, 0, 'UN', 5.8, 0, '23', 23, 'A1', 'A1', 29, 0, 6.67, 29);
 
--- A sales order from the shop (ECL A/1 of customer C001); demo-sync.sql gives it its shop order id
+-- A sales order from the shop (ECL A/1 of customer C001), listed in the orders tab once it has a shop order id
 INSERT INTO CabecDoc (Id, Filial, TipoDoc, Serie, NumDoc, Documento, Data, TipoEntidade, Entidade, Nome, Morada, Morada2, Localidade, CodigoPostal, LocalidadeCodigoPostal, Pais, NumContribuinte, NomeFac, MoradaFac, LocalidadeFac, CodigoPostalFac, LocalidadeCodigoPostalFac, PaisFac, NumContribuinteFac, CondPag, ModoPag, Moeda, Observacoes, TotalMerc, TotalDesc, TotalIva, TotalDocumento) VALUES
 ('0d000000-0000-0000-0000-000000000001', '000', 'ECL', 'A', 1, 'ECL A/1', CURDATE(), 'C', 'C001', 'Maria Silva', 'Rua das Flores 10', '2º Esq.', 'Lisboa', '1200-192', 'Lisboa', 'PT', '123456789', 'Maria Silva', 'Rua das Flores 10', 'Lisboa', '1200-192', 'Lisboa', 'PT', '123456789', '1', 'NUM', 'EUR', 'Encomenda da loja online', 29.9, 0, 6.88, 36.78);
 

@@ -1,7 +1,5 @@
 #!/bin/sh
 # Stands in for restoring the ERP's demo company: (re)creates the database DRAROTRO from schema.sql and demo.sql.
-# "load-company.sh --sync" instead applies demo-sync.sql (the WordPress synchronisation state) to the current
-# database; it needs the user fields that IntegrationService.Initialize (CriaCamposBD) creates.
 set -e
 AQUI=$(cd "$(dirname "$0")" && pwd)
 MARIADB="mariadb --no-defaults --protocol=tcp -h127.0.0.1 -P3306 -uerp -perp --default-character-set=utf8mb4"
@@ -9,11 +7,6 @@ MARIADB="mariadb --no-defaults --protocol=tcp -h127.0.0.1 -P3306 -uerp -perp --d
 # One load at a time: a second caller waits for the first instead of dropping the database under it.
 exec 9>/tmp/erp-load-company.lock
 flock 9
-
-if [ "$1" = "--sync" ]; then
-    $MARIADB DRAROTRO < "$AQUI/demo-sync.sql"
-    exit 0
-fi
 
 {
     echo "DROP DATABASE IF EXISTS DRAROTRO;"
