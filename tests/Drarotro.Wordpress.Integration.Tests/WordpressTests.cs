@@ -40,6 +40,15 @@ namespace Drarotro.Wordpress.Integration.Tests
 
         private string Valor(string sql) => Erp.Coluna(motor, sql).Single();
 
+        /// <summary>Marks families, brands and articles for export and ticks "Artigos".</summary>
+        private void AtivaTudoEMarcaArtigos()
+        {
+            Clica("BtnAtivarFamilias", DialogResult.Yes);
+            Clica("BtnAtivarMarcas", DialogResult.Yes);
+            Clica("BtnAtivarArtigos", DialogResult.Yes);
+            Marca("ChkArtigos");
+        }
+
         private static string[] Nomes(object lista) => ((IEnumerable)lista).Cast<object>().Select(i => i.ToString()).OrderBy(n => n).ToArray();
 
         [Fact]
@@ -91,10 +100,7 @@ namespace Drarotro.Wordpress.Integration.Tests
         [Fact]
         public void Artigos_TornamSeProdutosComTaxasPrecosCategoriasDocumentosEImagens()
         {
-            Clica("BtnAtivarFamilias", DialogResult.Yes);
-            Clica("BtnAtivarMarcas", DialogResult.Yes);
-            Clica("BtnAtivarArtigos", DialogResult.Yes);
-            Marca("ChkArtigos");
+            AtivaTudoEMarcaArtigos();
             Assert.True(Ui.Executa(() => Erp.Campo<CheckBox>(janela, "ChkFamilias").Checked && Erp.Campo<CheckBox>(janela, "ChkMarcas").Checked));
             Clica("BtnIntegrar");
 
@@ -134,10 +140,7 @@ namespace Drarotro.Wordpress.Integration.Tests
         [Fact]
         public void Artigos_AlteradosAtualizamEDesativadosSaoApagadosDoSite()
         {
-            Clica("BtnAtivarFamilias", DialogResult.Yes);
-            Clica("BtnAtivarMarcas", DialogResult.Yes);
-            Clica("BtnAtivarArtigos", DialogResult.Yes);
-            Marca("ChkArtigos");
+            AtivaTudoEMarcaArtigos();
             Clica("BtnIntegrar");
             string idA001 = Valor("select CDU_IDWordpress from Artigo where Artigo='A001'");
 
@@ -190,10 +193,7 @@ namespace Drarotro.Wordpress.Integration.Tests
         [Fact]
         public void Limpar_ApagaOsDadosDeSincronizacaoEOSiteQuandoPedido()
         {
-            Clica("BtnAtivarFamilias", DialogResult.Yes);
-            Clica("BtnAtivarMarcas", DialogResult.Yes);
-            Clica("BtnAtivarArtigos", DialogResult.Yes);
-            Marca("ChkArtigos");
+            AtivaTudoEMarcaArtigos();
             Clica("BtnIntegrar");
             Assert.NotEmpty(Loja.Lista("products"));
 
