@@ -18,9 +18,10 @@ bash "$here/servers/start-servers.sh"
 if [ -z "${DISPLAY:-}" ]; then
     export DISPLAY=:99
     # A socket left by an X server that no longer runs (an earlier session's) would make the windows wait forever.
+    # -noreset: by default the server resets when its last client leaves, and refuses the next one meanwhile.
     if ! pgrep -f "Xvfb :99" >/dev/null; then
         rm -f /tmp/.X99-lock /tmp/.X11-unix/X99
-        (cd / && Xvfb :99 -screen 0 1600x1000x24 >/tmp/xvfb.log 2>&1 &)
+        (cd / && Xvfb :99 -noreset -screen 0 1600x1000x24 >/tmp/xvfb.log 2>&1 &)
         for _ in $(seq 50); do [ -e /tmp/.X11-unix/X99 ] && break; sleep 0.2; done
     fi
 fi

@@ -20,7 +20,7 @@ namespace ErpHost
                 return 2;
             }
 
-            // Mono completes socket reads (FluentFTP's, WCF's TLS) on pool threads: keep enough of them ready.
+            // Mono completes asynchronous socket reads (WCF's over TLS) on pool threads: keep enough of them ready.
             ThreadPool.SetMinThreads(64, 64);
             ErpBSClass empresa = new ErpBSClass(ConfigurationManager.ConnectionStrings["Empresa"].ConnectionString);
             ErpBS motor = empresa;

@@ -95,21 +95,29 @@ namespace Drarotro.Wordpress.Integration.Tests
 
         static Ui()
         {
-            // Mono completes socket reads (FluentFTP's, WCF's TLS) on pool threads: keep enough of them ready.
+            // Mono completes asynchronous socket reads (WCF's over TLS) on pool threads: keep enough of them ready.
             ThreadPool.SetMinThreads(64, 64);
             Form criada = null;
+            Exception falha = null;
             var pronta = new ManualResetEvent(false);
             var thread = new Thread(() =>
             {
-                criada = new Form();
-                IntPtr handle = criada.Handle;
+                try
+                {
+                    criada = new Form();
+                    IntPtr handle = criada.Handle;
+                }
+                catch (Exception ex) { falha = ex; }
                 pronta.Set();
-                Application.Run();
+                if (falha == null)
+                    Application.Run();
             });
             thread.SetApartmentState(ApartmentState.STA);
             thread.IsBackground = true;
             thread.Start();
             pronta.WaitOne();
+            if (falha != null)
+                throw falha;
             ancora = criada;
         }
 
