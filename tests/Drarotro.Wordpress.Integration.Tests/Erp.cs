@@ -117,7 +117,7 @@ namespace Drarotro.Wordpress.Integration.Tests
             thread.Start();
             pronta.WaitOne();
             if (falha != null)
-                throw falha;
+                throw new InvalidOperationException("The UI thread could not open its window.", falha);
             ancora = criada;
         }
 
