@@ -19,7 +19,8 @@ namespace Drarotro.Wordpress.Integration
             public bool UtilizaIdiomas;
             public bool IntegraStocks;
             public bool IntegraTaxasIva;
-            public bool IsDemoVersion;
+            // Demo until the licence server's answer in Initialize says otherwise.
+            public bool IsDemoVersion = true;
             public string FTPAddress = "";
             public string FTPLogin = "";
             public string FTPPassword = "";
