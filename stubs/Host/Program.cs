@@ -32,6 +32,7 @@ namespace ErpHost
             {
                 servico.Initialize(Valor("Loja.URL"), Valor("Loja.Key"), Valor("Loja.Secret"), Valor("Loja.Utilizador"), Valor("Loja.Password"),
                     motor, Valor("Loja.TabelaPVP"), Valor("Loja.TabelaPVPPromo"), false, true, true);
+                servico.DefineFTP(Valor("FTP.Endereco"), Valor("FTP.Utilizador"), Valor("FTP.Password"), Valor("FTP.Site"));
                 servico.IntegrateERP(ref motor, ref plataforma, Valor("Encomenda.TipoDoc"), Valor("Encomenda.Serie"), ref erros);
             }
             else

@@ -396,10 +396,12 @@ class Loja:
 
     def carrega_imagem(self, src):
         """WooCommerce fetches a new image from its URL into the media library."""
-        nome = os.path.basename(urllib.parse.unquote(urllib.parse.urlsplit(src).path))
-        # The image's address is on the web site that the FTP target feeds (ftp_user's site/ folder).
-        ficheiro = self.estado.caminho("ftp", "ftp_user", "site", nome)
-        if not os.path.isfile(ficheiro):
+        # The web site that the FTP target feeds: http://localhost/<path> is the file <path> in ftp_user's site/ folder.
+        endereco = urllib.parse.urlsplit(src)
+        caminho = urllib.parse.unquote(endereco.path).lstrip("/")
+        nome = os.path.basename(caminho)
+        ficheiro = self.estado.caminho("ftp", "ftp_user", "site", *caminho.split("/"))
+        if endereco.scheme != "http" or endereco.hostname != "localhost" or not os.path.isfile(ficheiro):
             raise ApiError(400, "woocommerce_api_invalid_remote_product_image",
                            "Error getting remote image " + src + ".")
         with open(ficheiro, "rb") as f:

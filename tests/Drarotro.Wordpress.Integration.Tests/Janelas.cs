@@ -21,6 +21,7 @@ namespace Drarotro.Wordpress.Integration.Tests
             var servico = Servico = new IntegrationService();
             servico.Initialize(Erp.Setting("Loja.URL"), Erp.Setting("Loja.Key"), Erp.Setting("Loja.Secret"), Erp.Setting("Loja.Utilizador"),
                 Erp.Setting("Loja.Password"), motorErp, Erp.Setting("Loja.TabelaPVP"), Erp.Setting("Loja.TabelaPVPPromo"), false, true, true);
+            servico.DefineFTP(Erp.Setting("FTP.Endereco"), Erp.Setting("FTP.Utilizador"), Erp.Setting("FTP.Password"), Erp.Setting("FTP.Site"));
             Ui.Executa(() =>
             {
                 string erros = "";
