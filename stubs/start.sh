@@ -26,6 +26,8 @@ if [ -z "${DISPLAY:-}" ]; then
     fi
 fi
 if [ $# -gt 0 ]; then
+    # The window opens on the demo company, as the servers (started afresh above) hold their demo state.
+    sh "$here/erp/load-company.sh"
     dotnet build "$here/Host/ErpHost.csproj" -nologo -v q
     MONO_IOMAP=all mono "$here/Host/bin/Debug/net48/ErpHost.exe" "$1"
 fi
