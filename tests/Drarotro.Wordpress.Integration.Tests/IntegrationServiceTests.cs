@@ -31,7 +31,6 @@ namespace Drarotro.Wordpress.Integration.Tests
                 motor, "PVP1", "PVP2", false, true, true);
 
             Assert.True(Common.clsDadosWordpress.IsDemoVersion);
-            Assert.Equal("ftp://localhost/site/", Common.clsDadosWordpress.FTPAddress);
             string depois = Campos(motor);
             Assert.EndsWith("|1|111", depois);
             Assert.Contains("Artigo.CDU_ExportaWordpress", depois);

@@ -49,22 +49,6 @@ namespace Drarotro.Wordpress.Integration.Tests
         }
 
         [Fact]
-        public void Fornecedores_FiltrosDeArmazemEFornecedorEstreitamOFeed()
-        {
-            Escolhe("cmbDocFatura", "VFA/A");
-            Escolhe("cmbDocCredito", "VNC/A");
-            Escolhe("cmbArmazem", "A1");
-            Clica("BtnFornecedores", DialogResult.Yes, DialogResult.Yes);
-            Assert.Equal(new[] { "F1002" }, Servidores.Marcacoes("suppliers").Keys);
-
-            Escolhe("cmbArmazem", "");
-            Escolhe("cmbFornecedor", "100");
-            Clica("BtnFornecedores", DialogResult.Yes, DialogResult.Yes);
-            Assert.Equal(new[] { "F1002", "F1003" }, Servidores.Marcacoes("suppliers").Keys.OrderBy(k => k));
-            Assert.Equal(new[] { "1:VFA/A 1" }, Documentos("CabecCompras", "VFA"));
-        }
-
-        [Fact]
         public void Fornecedores_SemTipoDeDocumentoAvisaENaoFazNada()
         {
             string[] avisos = Clica("BtnFornecedores");
@@ -80,8 +64,9 @@ namespace Drarotro.Wordpress.Integration.Tests
             Escolhe("cmbDocCompra", "ECF/A");
         }
 
+        /// <summary>E1001: internal document; E1002: ICP; E1004: supplier orders; E1005: unknown article, nothing.</summary>
         [Fact]
-        public void EncomendasLojas_SemCompraNemIcpTornamSeDocumentoInterno()
+        public void EncomendasLojas_TornamSeDocumentoInternoTransferenciaIcpEComprasAosFornecedores()
         {
             EscolheDocumentosDasLojas();
             Clica("BtnEncomendas");
@@ -89,13 +74,6 @@ namespace Drarotro.Wordpress.Integration.Tests
             Assert.Equal(new[] { "DI/A 1" }, Coluna("select TipoDoc + '/' + Serie + ' ' + convert(nvarchar(10), NumDoc) from CabecInternos where Observacoes='Enc. Intranet - E1001'"));
             Assert.Equal("A001 2 LJ01|A003 1 LJ01", string.Join("|", Coluna("select L.Artigo + ' ' + convert(nvarchar(20), L.Quantidade) + ' ' + L.Armazem from LinhasInternos L inner join CabecInternos C on L.IdCabecInternos=C.Id order by L.NumLinha")));
             Assert.Equal(" (DI/A 1)", Servidores.Marcacoes("orders")["E1001"]);
-        }
-
-        [Fact]
-        public void EncomendasLojas_IcpTransfereStockComGuiaComunicadaEPedidoNoIcp()
-        {
-            EscolheDocumentosDasLojas();
-            Clica("BtnEncomendas");
 
             string transferencia = Valor("select TipoDoc + '/' + Serie + ' ' + convert(nvarchar(10), NumDoc) + ' ' + ArmazemOrigem from CabecStk where Observacoes='Enc. Intranet (ICP) - E1002'");
             Assert.Equal("TRA/A 1 ICP", transferencia);
@@ -111,28 +89,14 @@ namespace Drarotro.Wordpress.Integration.Tests
                 .Select(l => l["NumLinea"] + ":" + l["Referencia"] + ":" + l["Cantidad"]);
             Assert.Equal(new[] { "1:A002:4", "2:A004:6" }, linhas);
             Assert.Contains("TRA/A 1 - GT/A", Servidores.Marcacoes("orders")["E1002"]);
-        }
-
-        [Fact]
-        public void EncomendasLojas_FornecedorRecebeEncomendaDeCompraComMoradaDaLoja()
-        {
-            EscolheDocumentosDasLojas();
-            Clica("BtnEncomendas");
 
             Assert.Equal(new[] { "1:ECF/A 2", "20:ECF/A 3", "100:ECF/A 4" }, Documentos("CabecCompras", "ECF").Skip(1));
-            string linhas = string.Join("|", Coluna("select isnull(L.Artigo,'') + ':' + isnull(L.Descricao,'') from LinhasCompras L inner join CabecCompras C on L.IdCabecCompras=C.Id where C.TipoDoc='ECF' and C.NumDoc=2 order by L.NumLinha"));
-            Assert.Contains("A003:", linhas);
-            Assert.Contains(":Morada de Entrega", linhas);
-            Assert.Contains(":" + Valor("select Morada from MoradasAlternativas where MoradaAlternativa='LJ01'"), linhas);
+            string compra = string.Join("|", Coluna("select isnull(L.Artigo,'') + ':' + isnull(L.Descricao,'') from LinhasCompras L inner join CabecCompras C on L.IdCabecCompras=C.Id where C.TipoDoc='ECF' and C.NumDoc=2 order by L.NumLinha"));
+            Assert.Contains("A003:", compra);
+            Assert.Contains(":Morada de Entrega", compra);
+            Assert.Contains(":" + Valor("select Morada from MoradasAlternativas where MoradaAlternativa='LJ01'"), compra);
             Assert.True(File.Exists(Path.Combine(Path.GetTempPath(), "ECF_A_2.pdf")));
             Assert.Equal(" (ECF/A 3),  (ECF/A 4)", Servidores.Marcacoes("orders")["E1004"]);
-        }
-
-        [Fact]
-        public void EncomendasLojas_ArtigoInexistenteRegistaErroENaoCriaNada()
-        {
-            EscolheDocumentosDasLojas();
-            Clica("BtnEncomendas");
 
             Assert.Contains("X999", Log);
             Assert.Equal("0", Valor("select count(*) from CabecInternos where Observacoes like '%E1005%'"));

@@ -1,4 +1,5 @@
 using System.Collections;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Interop.ErpBS900;
@@ -120,6 +121,35 @@ namespace Drarotro.Wordpress.Integration.Tests
             Assert.Contains(produtos, p => ((IEnumerable)p["downloads"]).Cast<object>().Any());
             Assert.Contains(produtos, p => ((IEnumerable)p["images"]).Cast<object>().Any());
             Assert.Contains("Ficheiro Inexistente", Log);
+        }
+
+        [Fact]
+        public void DefineFTP_AsImagensVaoParaODestinoFtpEOSiteTiraAsDoEnderecoWeb()
+        {
+            Directory.CreateDirectory(Path.Combine(Servidores.Estado, "ftp", "ftp_user", "site", "artigos"));
+            Janelas.Servico.DefineFTP(Erp.Setting("FTP.Endereco") + "artigos/", Erp.Setting("FTP.Utilizador"), Erp.Setting("FTP.Password"),
+                Erp.Setting("FTP.Site") + "artigos/");
+            AtivaTudoEMarcaArtigos();
+            Clica("BtnIntegrar");
+
+            Assert.Contains("racao-cao.jpg", Servidores.Ficheiros("ftp_user/site/artigos"));
+            Assert.Empty(Servidores.Ficheiros("ftp_user/site"));
+            Assert.Single((IEnumerable)Loja.Lista("products").Com("sku", "A001")["images"]);
+        }
+
+        [Fact]
+        public void Artigos_NaVersaoDemoSoDezVaoParaOSite()
+        {
+            foreach (string sufixo in new[] { "X", "Y" })
+            {
+                Sql("insert into Artigo (Artigo, Descricao, Familia, SubFamilia, Marca, Iva, UnidadeBase) select Artigo + '" + sufixo + "', Descricao, Familia, SubFamilia, Marca, Iva, UnidadeBase from Artigo");
+                Sql("insert into ArtigoMoeda (Artigo, Moeda, Unidade, PVP1, PVP2) select Artigo + '" + sufixo + "', Moeda, Unidade, PVP1, PVP2 from ArtigoMoeda");
+            }
+            AtivaTudoEMarcaArtigos();
+            Clica("BtnIntegrar");
+
+            Assert.Equal(10, Loja.Lista("products").Count);
+            Assert.Equal("10", Valor("select count(*) from Artigo where isnull(CDU_IDWordpress,'0')<>'0'"));
         }
 
         [Fact]
