@@ -14,3 +14,7 @@ flock 9
     echo "USE DRAROTRO;"
     cat "$AQUI/schema.sql" "$AQUI/demo.sql"
 } | $MARIADB
+
+# The documents' PDFs that the plug-in leaves in the temporary folder are named by type, series and number, which start
+# again with the company.
+rm -f "${TMPDIR:-/tmp}"/*_A_*.pdf

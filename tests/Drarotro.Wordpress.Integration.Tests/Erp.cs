@@ -31,9 +31,6 @@ namespace Drarotro.Wordpress.Integration.Tests
             using (WebClient cliente = new WebClient())
                 cliente.UploadString("http://localhost/__reset", "");
             Ui.FechaJanelas();
-            // The documents' PDFs go to the temporary folder by type, series and number, which start again with the company.
-            foreach (string pdf in Directory.GetFiles(Path.GetTempPath(), "*_A_*.pdf"))
-                File.Delete(pdf);
         }
 
         public static ErpBSClass AbreEmpresa()
