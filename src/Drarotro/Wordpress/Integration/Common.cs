@@ -41,6 +41,16 @@ namespace Drarotro.Wordpress.Integration
         }
 
         /// <summary>
+        /// The charset that a response's content type names ("application/json; charset=UTF-8"), or UTF-8, JSON's own,
+        /// when it names none.
+        /// </summary>
+        public static string Charset(string ContentType)
+        {
+            string[] partes = ContentType.Split('=');
+            return partes.Length > 1 ? partes[1] : "utf-8";
+        }
+
+        /// <summary>
         /// Seconds since 1970-01-01 UTC, or milliseconds when Milisegundos is true.
         /// </summary>
         public static string GetUnixTime(bool Milisegundos)

@@ -2,6 +2,7 @@ using ADODB;
 using JoeBlogs;
 using System;
 using System.Collections.Generic;
+using System.Configuration;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -50,8 +51,8 @@ namespace Drarotro.Wordpress.Integration
             wordpress_secret = Secret + "&";
 
             string url = Common.Endereco("ftp://ftp.vendor.example/site/");
-            string login = "ftp_user";
-            string passwd = "<FTP_PASSWORD>";
+            string login = ConfigurationManager.AppSettings["FTPLogin"];
+            string passwd = ConfigurationManager.AppSettings["FTPPassword"];
             string urlweb = "http://site.vendor.example/";
             DefineFTP(url, login, passwd, urlweb);
 
@@ -570,19 +571,19 @@ END
                 if (requestBody.GetType() != typeof(string))
                 {
                     byte[] data = Encoding.UTF8.GetBytes(SerializeJSon<T>(requestBody));
-                    Stream sendStream = httpRequest.GetRequestStream();
-                    sendStream.Write(data, 0, data.Length);
+                    using (Stream sendStream = httpRequest.GetRequestStream())
+                        sendStream.Write(data, 0, data.Length);
                 }
 
-                WebResponse response = httpRequest.GetResponse();
-                return GetStreamContent(response.GetResponseStream(), response.ContentType.Split('=')[1]);
+                using (WebResponse response = httpRequest.GetResponse())
+                    return GetStreamContent(response.GetResponseStream(), Common.Charset(response.ContentType));
             }
             catch (WebException ex)
             {
                 if (httpRequest != null && httpRequest.HaveResponse)
                 {
                     if (ex.Response != null)
-                        throw new Exception(GetStreamContent(ex.Response.GetResponseStream(), ex.Response.ContentType.Split('=')[1]));
+                        throw new Exception(GetStreamContent(ex.Response.GetResponseStream(), Common.Charset(ex.Response.ContentType)));
                     else
                         throw ex;
                 }
@@ -593,7 +594,7 @@ END
             }
             catch (Exception ex)
             {
-                return ex.Message;
+                throw;
             }
         }
 
@@ -654,11 +655,15 @@ END
             StringBuilder sb = new StringBuilder();
             byte[] buffer = new byte[512];
             int count = 0;
+            // A character split between two reads is kept by the decoder until its last bytes come.
+            Encoding encoding = Encoding.GetEncoding(charset);
+            Decoder decoder = encoding.GetDecoder();
+            char[] chars = new char[encoding.GetMaxCharCount(buffer.Length)];
 
             count = s.Read(buffer, 0, buffer.Length);
             while (count > 0)
             {
-                sb.Append(Encoding.GetEncoding(charset).GetString(buffer, 0, count));
+                sb.Append(chars, 0, decoder.GetChars(buffer, 0, count, chars, 0));
                 count = s.Read(buffer, 0, buffer.Length);
             }
 
