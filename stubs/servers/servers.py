@@ -174,6 +174,12 @@ def como_int(valor):
         return 0
 
 
+def pagina(itens, query):
+    """Page ?page=N (from 1) of a list, as WooCommerce lists products and orders: WordPress's posts_per_page (10) a page."""
+    n = max(como_int(query.get("page") or 1), 1)
+    return itens[(n - 1) * 10:n * 10]
+
+
 def json_wc(obj):
     """json_encode as PHP writes it: compact, ASCII only, slashes escaped."""
     return json.dumps(obj, ensure_ascii=True, separators=(",", ":"), default=str).replace("/", "\\/")
@@ -231,8 +237,8 @@ class Loja:
                            "Invalid signature - provided signature does not match")
 
     # -- routing --
-    def api(self, metodo, partes, corpo, host):
-        """partes: the path after wc-api/v3/, split on '/'. Answers (status, object)."""
+    def api(self, metodo, partes, corpo, host, query):
+        """partes: the path after wc-api/v3/, split on '/'; query: the request's parameters. Answers (status, object)."""
         self.host = host
         n = len(partes)
         dados = None
@@ -244,7 +250,7 @@ class Loja:
         p0 = partes[0] if n else ""
         if p0 == "products":
             if n == 1 and metodo == "GET":
-                return 200, {"products": [self.produto_json(p) for p in self.produtos.values()]}
+                return 200, {"products": [self.produto_json(p) for p in pagina(list(self.produtos.values()), query)]}
             if n == 1 and metodo == "POST":
                 return 201, {"product": self.produto_json(self.cria_produto(self.corpo(dados, "product")))}
             if n == 2 and partes[1] in ("categories", "tags"):
@@ -290,7 +296,7 @@ class Loja:
                 return 200, {"customer": self.cliente_json(self.edita_cliente(self.cliente(partes[1]), self.corpo(dados, "customer")))}
         elif p0 == "orders":
             if n == 1 and metodo == "GET":
-                return 200, {"orders": [self.encomenda_json(e) for e in self.encomendas.values()]}
+                return 200, {"orders": [self.encomenda_json(e) for e in pagina(list(self.encomendas.values()), query)]}
         raise ApiError(404, "woocommerce_api_no_route", "No route was found matching the URL and request method")
 
     @staticmethod
@@ -573,6 +579,8 @@ class Loja:
 
     @staticmethod
     def aplica_cliente(c, d):
+        if d.get("password"):
+            c["password"] = str(d["password"])
         if d.get("first_name") is not None:
             c["first_name"] = str(d["first_name"])
         for morada, campos in (("billing_address", MORADA_FAC), ("shipping_address", MORADA_ENV)):
@@ -616,10 +624,13 @@ class Loja:
 
     # -- WordPress XML-RPC media upload --
     def xmlrpc(self, corpo, host):
-        """metaWeblog.newMediaObject as the JoeBlogs replacement posts it: (blog, user, password, file)."""
+        """metaWeblog.newMediaObject as the JoeBlogs replacement posts it: (blog, user, password, file). Only the
+        administrator uploads; a customer logs in with the password the shop keeps, without the right to upload."""
         self.host = host
         params, _ = xmlrpc.client.loads(corpo, use_builtin_types=True)
         _, utilizador, password, dados = params
+        if any(c["username"] == utilizador and c.get("password") == password for c in self.clientes.values()):
+            return xmlrpc.client.Fault(401, "Sorry, you are not allowed to upload files.")
         if utilizador != WP_USER or password != WP_PASSWORD:
             return xmlrpc.client.Fault(403, "Incorrect username or password.")
         return ({"url": self.novo_anexo(str(dados["name"]), dados["bits"])["url"]},)
@@ -845,7 +856,7 @@ class Pedido(BaseHTTPRequestHandler):
                 loja = estado.loja
                 try:
                     loja.autentica(metodo, "http://" + host + caminho, query)
-                    status, obj = loja.api(metodo, partes, corpo, host)
+                    status, obj = loja.api(metodo, partes, corpo, host, query)
                 except ApiError as e:
                     log.info("wc-api %s %s: %d %s", metodo, caminho, e.status, e.message)
                     status, obj = e.status, {"errors": [{"code": e.code, "message": e.message}]}

@@ -1,4 +1,6 @@
+using System;
 using System.Collections;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -113,7 +115,7 @@ namespace Drarotro.Wordpress.Integration.Tests
             Assert.Equal(5, produtos.Count);
             var a001 = produtos.Com("sku", "A001");
             Assert.Equal(a001["id"].ToString(), Valor("select CDU_IDWordpress from Artigo where Artigo='A001'"));
-            Assert.Equal(29.90m, decimal.Parse(a001["regular_price"].ToString(), System.Globalization.CultureInfo.InvariantCulture));
+            Assert.Equal(29.90m, decimal.Parse(a001["regular_price"].ToString(), CultureInfo.InvariantCulture));
             Assert.Equal(new[] { "F01", "S01" }, Nomes(a001["categories"]));
             Assert.Equal(new[] { "M01" }, Nomes(a001["tags"]));
             Assert.Equal(Valor("select CDU_IDWordpressClass from Iva where Iva='23'"), a001["tax_class"].ToString());
@@ -121,6 +123,19 @@ namespace Drarotro.Wordpress.Integration.Tests
             Assert.Contains(produtos, p => ((IEnumerable)p["downloads"]).Cast<object>().Any());
             Assert.Contains(produtos, p => ((IEnumerable)p["images"]).Cast<object>().Any());
             Assert.Contains("Ficheiro Inexistente", Log);
+        }
+
+        [Fact]
+        public void Artigos_SemTabelaDePromocaoNaoTemPrecoDePromocao()
+        {
+            Common.clsDadosWordpress.TabelaPVP = "PVP2";
+            Common.clsDadosWordpress.TabelaPVPPromo = "";
+            AtivaTudoEMarcaArtigos();
+            Clica("BtnIntegrar");
+
+            var a001 = Loja.Lista("products").Com("sku", "A001");
+            Assert.Equal(26.90m, decimal.Parse(a001["regular_price"].ToString(), CultureInfo.InvariantCulture));
+            Assert.Null(a001["sale_price"]);
         }
 
         [Fact]
@@ -198,6 +213,12 @@ namespace Drarotro.Wordpress.Integration.Tests
             Assert.Equal(maria["id"].ToString(), Valor("select CDU_IDWordpress from Clientes where Cliente='C001'"));
             Assert.Equal(8, Valor("select CDU_PasswordWordpress from Clientes where Cliente='C001'").Length);
             Assert.Contains("C002", Log);
+
+            // A run again updates the customer and keeps the password the ERP holds: the customer still logs in with it.
+            Clica("BtnIntegrar");
+            var entrada = new JoeBlogs.WordPressWrapper(Erp.Setting("Loja.URL") + "xmlrpc.php", "C001", Valor("select CDU_PasswordWordpress from Clientes where Cliente='C001'"));
+            Exception recusa = Assert.ThrowsAny<Exception>(() => entrada.NewMediaObject(new JoeBlogs.MediaObject { Bits = new byte[1], Name = "a.txt", Type = "text/plain" }));
+            Assert.Contains("not allowed", recusa.Message);
         }
 
         [Fact]
@@ -209,15 +230,16 @@ namespace Drarotro.Wordpress.Integration.Tests
             Marca("ChkEncomendas");
             Clica("BtnIntegrar");
 
+            // The shop's 11 orders: a page of 10 and a second page.
             string[] documentos = Erp.Coluna(motor, "select Entidade from CabecDoc where TipoDoc='ECL' and isnull(CDU_IDWordpress,'0')<>'0'");
-            Assert.Equal(new[] { "C001", "VD" }, documentos.OrderBy(d => d));
+            Assert.Equal(new[] { "C001" }.Concat(Enumerable.Repeat("VD", 10)), documentos.OrderBy(d => d));
             string linhas = string.Join("|", Erp.Coluna(motor, "select isnull(L.Artigo,'') + ':' + L.Descricao + ':' + convert(nvarchar(10), L.PrecUnit) from LinhasDoc L inner join CabecDoc C on L.IdCabecDoc=C.Id where C.CDU_IDWordpress='101'"));
             Assert.Contains("A003:", linhas);
             Assert.Contains("Encomenda WooCommerce #101", linhas);
-            Assert.Equal(2, Ui.Executa(() => Erp.Campo<DataGridView>(janela, "LstEncomendas").Rows.Cast<DataGridViewRow>().Count(r => !r.IsNewRow)));
+            Assert.Equal(11, Ui.Executa(() => Erp.Campo<DataGridView>(janela, "LstEncomendas").Rows.Cast<DataGridViewRow>().Count(r => !r.IsNewRow)));
 
             Clica("BtnIntegrar");
-            Assert.Equal((int.Parse(antes) + 2).ToString(), Valor("select count(*) from CabecDoc where TipoDoc='ECL'"));
+            Assert.Equal((int.Parse(antes) + 11).ToString(), Valor("select count(*) from CabecDoc where TipoDoc='ECL'"));
         }
 
         [Fact]
@@ -225,7 +247,10 @@ namespace Drarotro.Wordpress.Integration.Tests
         {
             AtivaTudoEMarcaArtigos();
             Clica("BtnIntegrar");
-            Assert.NotEmpty(Loja.Lista("products"));
+            // With products of the shop's own, more than one page of them.
+            for (int i = 1; i <= 6; i++)
+                Janelas.Servico.SendHttpClientRequest("wc-api/v3/products", IntegrationService.RequestMethod.POST, new Wordpress.Product { title = "Produto " + i, sku = "P" + i, regular_price = 5m });
+            Assert.Equal(10, Loja.Lista("products").Count);
 
             Clica("BtnLimparSync", DialogResult.Yes, DialogResult.OK, DialogResult.Yes, DialogResult.OK);
 
@@ -235,6 +260,12 @@ namespace Drarotro.Wordpress.Integration.Tests
             Assert.Empty(Loja.Lista("products/categories"));
             Assert.Empty(Loja.Lista("products/tags"));
             Assert.Equal(new[] { "standard" }, Loja.Lista("taxes/classes").Select(c => c["slug"].ToString()));
+
+            // The tax classes are created again on the next run.
+            AtivaTudoEMarcaArtigos();
+            Clica("BtnIntegrar");
+            var classes = Loja.Lista("taxes/classes").Select(c => c["name"].ToString()).ToList();
+            Assert.All(Erp.Coluna(motor, "select CDU_IDWordpressClass from Iva"), classe => Assert.Contains(classe, classes));
         }
     }
 }

@@ -715,16 +715,21 @@ namespace Drarotro.Wordpress.Integration
         {
             string adRq = "";
             var result = "";
+            Wordpress.ProductList lstProdutos;
 
-            adRq = this.SendHttpClientRequest<string>(this.clsDadosWordpress.wordpress_API + "products", FrmImportWordpress.RequestMethod.GET, string.Empty);
-            adRq = adRq.Substring(adRq.IndexOf(':') + 1, adRq.Length - adRq.IndexOf(':') - 2);
+            // The shop lists its products a page at a time: the first page is read again until it comes back empty.
+            do
+            {
+                adRq = this.SendHttpClientRequest<string>(this.clsDadosWordpress.wordpress_API + "products", FrmImportWordpress.RequestMethod.GET, string.Empty);
+                adRq = adRq.Substring(adRq.IndexOf(':') + 1, adRq.Length - adRq.IndexOf(':') - 2);
 
-            Wordpress.ProductList lstProdutos = DeserializeJSon<Wordpress.ProductList>(adRq);
+                lstProdutos = DeserializeJSon<Wordpress.ProductList>(adRq);
 
-            foreach (Wordpress.Product Produto in lstProdutos)
-            {                
-               result = this.SendHttpClientRequest<string>(this.clsDadosWordpress.wordpress_API + "products/" + Produto.id, FrmImportWordpress.RequestMethod.DELETE, string.Empty);              
-            }
+                foreach (Wordpress.Product Produto in lstProdutos)
+                {                
+                   result = this.SendHttpClientRequest<string>(this.clsDadosWordpress.wordpress_API + "products/" + Produto.id, FrmImportWordpress.RequestMethod.DELETE, string.Empty);              
+                }
+            } while (lstProdutos.Count > 0);
         }
 
         private void DeleteWoocommerceProduct(string id)
@@ -1119,7 +1124,7 @@ namespace Drarotro.Wordpress.Integration
                             GcpBESubFamilia objSubFamilia = new GcpBESubFamilia();
                             objSubFamilia = Motor.Comercial.Familias.EditaSubFamilia(objArtigoGcp.get_SubFamilia(), objArtigoGcp.get_Familia());
 
-                            strSql += "Update SubFamilias Set CDU_ExportaWordpress='1' Where SubFamilia='{0}' AND Familia='{1}'";
+                            strSql = "Update SubFamilias Set CDU_ExportaWordpress='1' Where SubFamilia='{0}' AND Familia='{1}'";
                             strSql = string.Format(strSql, objSubFamilia.get_SubFamilia(), objArtigoGcp.get_Familia());
                             ExecutaSql(strSql);
 
@@ -1138,7 +1143,7 @@ namespace Drarotro.Wordpress.Integration
                             GcpBeMarca objMarca = new GcpBeMarca();
                             objMarca = Motor.Comercial.Marcas.Edita(objArtigoGcp.get_Marca());
 
-                            strSql += "Update Marcas Set CDU_ExportaWordpress='1' Where Marca='{0}'";
+                            strSql = "Update Marcas Set CDU_ExportaWordpress='1' Where Marca='{0}'";
                             strSql = string.Format(strSql, objMarca.get_Marca());
                             ExecutaSql(strSql);
 
@@ -1261,7 +1266,7 @@ namespace Drarotro.Wordpress.Integration
                     break;
             }
 
-            if (this.clsDadosWordpress.TabelaPVP != this.clsDadosWordpress.TabelaPVPPromo)
+            if (!string.IsNullOrEmpty(this.clsDadosWordpress.TabelaPVPPromo) && this.clsDadosWordpress.TabelaPVP != this.clsDadosWordpress.TabelaPVPPromo)
             {
 
                 switch (this.clsDadosWordpress.TabelaPVPPromo)
@@ -1547,7 +1552,7 @@ namespace Drarotro.Wordpress.Integration
                 
                 try
                 {
-                    if (IDWordPressClass.Length == 0)
+                    if (IDWordPressClass.Length == 0 || IDWordPressClass == "0")
                     {
                         objResposta = this.SendHttpClientRequest<Wordpress.Tax_Class>(this.clsDadosWordpress.wordpress_API + "taxes/classes", FrmImportWordpress.RequestMethod.POST, wpTaxClass);
                         objResposta = objResposta.Substring(objResposta.IndexOf(':') + 1, objResposta.Length - objResposta.IndexOf(':') - 2);
@@ -1560,9 +1565,9 @@ namespace Drarotro.Wordpress.Integration
                     }
 
                 }
-                catch (Exception)
+                catch (Exception err)
                 {
-
+                    DaLog("Ocorreu um Erro - IVAClasse - " + Taxa.get_IVA() + " - " + this.TrataErro(err.ToString()));
                 }
 
                 Wordpress.Tax wpTax = new Wordpress.Tax();
@@ -1692,7 +1697,8 @@ namespace Drarotro.Wordpress.Integration
                         JoeBlogs.WordPressWrapper objMediaContents = new WordPressWrapper(clsDadosWordpress.wordpress_url + "xmlrpc.php", clsDadosWordpress.UserAdmin, clsDadosWordpress.PasswordAdmin);
                         var objBD = Motor.DSO.Plat.RegistryDrarotro.DaPercursoDados("GCP", "Default");
                         Ficheiro = objBD + "\\ANEXOS\\" + FicheiroCode + Extensao;
-                        Ficheiro = Ficheiro.Replace("\\\\", "\\");
+                        if (Ficheiro.Substring(0, 1) != "\\")
+                            Ficheiro = Ficheiro.Replace("\\\\", "\\");
 
                         if (chkLogCompleto.Checked == true)
                             DaLog("Ficheiro a Sincronizar: " + Ficheiro);
@@ -1863,14 +1869,17 @@ namespace Drarotro.Wordpress.Integration
 
                             string ImageUploaded = UploadFiletoFTP(Ficheiro, FicheiroOrig);
 
-                            if (chkLogCompleto.Checked == true)
-                                DaLog("Importado com sucesso: " + Ficheiro);
+                            if (ImageUploaded.Length > 0)
+                            {
+                                if (chkLogCompleto.Checked == true)
+                                    DaLog("Importado com sucesso: " + Ficheiro);
 
-                            objImagem.src = ImageUploaded;
-                            objImagem.title = (objListaDocumentos.Valor(2)).ToString();
-                            objImagem.alt = FicheiroOrig;
-                            objImagem.position = Ordem;
-                            lstImagens.Add(objImagem);
+                                objImagem.src = ImageUploaded;
+                                objImagem.title = (objListaDocumentos.Valor(2)).ToString();
+                                objImagem.alt = FicheiroOrig;
+                                objImagem.position = Ordem;
+                                lstImagens.Add(objImagem);
+                            }
                         }
 
 
@@ -1913,9 +1922,9 @@ namespace Drarotro.Wordpress.Integration
                 byte[] b = File.ReadAllBytes(source);
 
                 odRq.ContentLength = b.Length;
-                Stream s = odRq.GetRequestStream();
-                s.Write(b, 0, b.Length);
-                s.Close();
+                using (Stream s = odRq.GetRequestStream())
+                    s.Write(b, 0, b.Length);
+                odRq.GetResponse().Close();
 
                 result = this.clsDadosWordpress.FTPWebSite + DesinationFile;
 
@@ -2107,7 +2116,8 @@ namespace Drarotro.Wordpress.Integration
             }
             
 
-            wpCustomer.password = GeneratePassword();
+            if (IDWordPress.Length == 0 || IDWordPress == "0")
+                wpCustomer.password = GeneratePassword();
 
 
             wpBillingAddress.address_1 = Cliente.get_Morada();
@@ -2166,21 +2176,28 @@ namespace Drarotro.Wordpress.Integration
             DaLog(" ***************** Sincronização de Encomendas - Inicializada ***************** ");
             string adRq = "";
             var result = "";
+            Wordpress.OrderList lstEncomendas;
+            int Pagina = 0;
 
-            adRq = this.SendHttpClientRequest<string>(this.clsDadosWordpress.wordpress_API + "orders", FrmImportWordpress.RequestMethod.GET, string.Empty);
-            adRq = adRq.Substring(adRq.IndexOf(':') + 1, adRq.Length - adRq.IndexOf(':') - 2);
-
-            Wordpress.OrderList lstEncomendas = DeserializeJSon<Wordpress.OrderList>(adRq);
-
-            foreach (Wordpress.Order ordemCompra in lstEncomendas)
+            // The shop lists its orders a page at a time: each page is read until one comes back empty.
+            do
             {
-                result = string.Format("select isnull(tipodoc,'') as Result from CabecDoc where CDU_IDWordPress='{0}'", ordemCompra.id.ToString());
+                Pagina += 1;
+                adRq = this.SendHttpClientRequest<string>(this.clsDadosWordpress.wordpress_API + "orders", FrmImportWordpress.RequestMethod.GET, string.Empty, new Dictionary<string, string> { { "page", Pagina.ToString() } });
+                adRq = adRq.Substring(adRq.IndexOf(':') + 1, adRq.Length - adRq.IndexOf(':') - 2);
 
-                result = DaValorAtributo(result);
+                lstEncomendas = DeserializeJSon<Wordpress.OrderList>(adRq);
 
-                if (result.Trim().Length == 0)
-                     CriaEncomenda(ordemCompra);
-            }
+                foreach (Wordpress.Order ordemCompra in lstEncomendas)
+                {
+                    result = string.Format("select isnull(tipodoc,'') as Result from CabecDoc where CDU_IDWordPress='{0}'", ordemCompra.id.ToString());
+
+                    result = DaValorAtributo(result);
+
+                    if (result.Trim().Length == 0)
+                         CriaEncomenda(ordemCompra);
+                }
+            } while (lstEncomendas.Count > 0);
 
             DaLog(" ***************** Sincronização de Encomendas - Finalizada ***************** ");
 
@@ -2356,19 +2373,18 @@ namespace Drarotro.Wordpress.Integration
                 if (requestBody.GetType() != typeof(string))
                 {
                     byte[] _byteVersion = Encoding.UTF8.GetBytes(SerializeJSon<T>(requestBody));
-                    Stream stream = httpRequest.GetRequestStream();
-                    stream.Write(_byteVersion, 0, _byteVersion.Length);
+                    using (Stream stream = httpRequest.GetRequestStream())
+                        stream.Write(_byteVersion, 0, _byteVersion.Length);
                 }
-                WebResponse response = httpRequest.GetResponse();
-
-                return GetStreamContent(response.GetResponseStream(), response.ContentType.Split('=')[1]);
+                using (WebResponse response = httpRequest.GetResponse())
+                    return GetStreamContent(response.GetResponseStream(), Common.Charset(response.ContentType));
             }
             catch (WebException ex)
             {
                 if ((httpRequest != null) && (httpRequest.HaveResponse))
                 {
                     if (ex.Response != null)
-                        throw new Exception(GetStreamContent(ex.Response.GetResponseStream(), ex.Response.ContentType.Split('=')[1]));
+                        throw new Exception(GetStreamContent(ex.Response.GetResponseStream(), Common.Charset(ex.Response.ContentType)));
                     else
                         throw ex;
                    
@@ -2379,7 +2395,7 @@ namespace Drarotro.Wordpress.Integration
             }
             catch (Exception ex)
             {
-                return ex.Message;
+                throw;
             }
         }
 
@@ -2439,10 +2455,14 @@ namespace Drarotro.Wordpress.Integration
             StringBuilder sb = new StringBuilder();
             byte[] b = new byte[512];
             int r = 0;
+            // A character split between two reads is kept by the decoder until its last bytes come.
+            Encoding encoding = Encoding.GetEncoding(charset);
+            Decoder decoder = encoding.GetDecoder();
+            char[] c = new char[encoding.GetMaxCharCount(b.Length)];
             r = s.Read(b, 0, b.Length);
             while (r > 0)
             {
-                sb.Append(Encoding.GetEncoding(charset).GetString(b, 0, r));
+                sb.Append(c, 0, decoder.GetChars(b, 0, r, c, 0));
                 r = s.Read(b, 0, b.Length);
             }
             return sb.ToString();
