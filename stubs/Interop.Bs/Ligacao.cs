@@ -20,7 +20,7 @@ namespace Interop.ErpBS900
         internal Ligacao(string textoLigacao)
         {
             MySqlConnectionStringBuilder construtor = new MySqlConnectionStringBuilder(textoLigacao);
-            // The plug-in opens TransactionScopes it never completes; the ERP's own connections take no part in them.
+            // The ERP's own connections (its COM engine's) take no part in the plug-in's TransactionScopes.
             construtor.AutoEnlist = false;
             construtor.AllowUserVariables = true;
             construtor.ConvertZeroDateTime = true;

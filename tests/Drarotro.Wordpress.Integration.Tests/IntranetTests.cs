@@ -43,9 +43,24 @@ namespace Drarotro.Wordpress.Integration.Tests
             Assert.Equal(new[] { "100:VNC/A 1" }, Documentos("CabecCompras", "VNC"));
             Assert.Equal("A001 10 18.5 0 LJ01|A002 12 5.8 5 LJ01", string.Join("|", Coluna("select L.Artigo + ' ' + convert(nvarchar(20), L.Quantidade) + ' ' + convert(nvarchar(20), L.PrecUnit) + ' ' + convert(nvarchar(20), L.Desconto1) + ' ' + L.Armazem from LinhasCompras L inner join CabecCompras C on L.IdCabecCompras=C.Id where C.Entidade='20' and C.TipoDoc='VFA' order by L.NumLinha")));
             Assert.Equal("A1", Valor("select distinct L.Armazem from LinhasCompras L inner join CabecCompras C on L.IdCabecCompras=C.Id where C.Entidade='1' and C.TipoDoc='VFA'"));
+            // F1003's warehouse is no code but the name of the store's warehouse.
+            Assert.Equal("LJ02", Valor("select distinct L.Armazem from LinhasCompras L inner join CabecCompras C on L.IdCabecCompras=C.Id where C.TipoDoc='VNC'"));
             Assert.Equal(new[] { "F1001", "F1002", "F1003" }, Servidores.Marcacoes("suppliers").Keys.OrderBy(k => k));
             Assert.Equal(new[] { "F1004" }, Servidores.Pendentes("suppliers", "id"));
             Assert.Contains("5609999999999", Log);
+        }
+
+        [Fact]
+        public void Fornecedores_FornecedorQueOErpNaoTemMostraOErroELibertaOsBotoes()
+        {
+            object nulo;
+            motor.DSO.BDAPL.Execute("delete from Fornecedores where Fornecedor='1'", out nulo, -1);
+            Escolhe("cmbDocFatura", "VFA/A");
+            Escolhe("cmbDocCredito", "VNC/A");
+            string[] avisos = Clica("BtnFornecedores", DialogResult.Yes, DialogResult.Yes);
+
+            Assert.Contains(avisos, a => a.Contains("O fornecedor '1' não existe"));
+            Assert.True(Ui.Executa(() => Erp.Campo<Button>(janela, "BtnFornecedores").Enabled));
         }
 
         [Fact]

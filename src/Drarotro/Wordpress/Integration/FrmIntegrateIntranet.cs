@@ -327,7 +327,7 @@ namespace Drarotro.Wordpress.Integration
                         TrataXMLFornecedores();
                         DaLog("Processo de sincronização de Faturas terminado.");
                     }
-                    catch (WebException ex)
+                    catch (Exception ex)
                     {
                         MessageBox.Show(ex.ToString());
                     }
@@ -422,12 +422,12 @@ namespace Drarotro.Wordpress.Integration
 
         /// <summary>
         /// Returns the first warehouse, ordered by code, whose code, name or address fields contain
-        /// the text. "ERM" is returned when the text is empty or nothing matches, so the result is
-        /// never "".
+        /// the text. A search by code or by name returns "" when the text is empty or nothing
+        /// matches, so the caller can try the next; the address search then returns "ERM".
         /// </summary>
         private string DaArmazemDocumentos(string campo, bool procuracodigo = false, bool procuranome = false)
         {
-            string armazem = "ERM";
+            string armazem = procuracodigo || procuranome ? "" : "ERM";
             string sql = "";
 
             if (campo.Length > 0)
@@ -871,7 +871,8 @@ namespace Drarotro.Wordpress.Integration
             connectionString = Plataforma.BaseDados.DaConnectionStringNETEx(Motor.DSO.Plat.BaseDados.DaNomeBDdaEmpresa(ref codEmpresa), "DEFAULT", "");
 
             DataSet ds = new DataSet();
-            using (SqlCommand cmd = new SqlCommand(sqlCommand, new SqlConnection(connectionString)))
+            using (SqlConnection connection = new SqlConnection(connectionString))
+            using (SqlCommand cmd = new SqlCommand(sqlCommand, connection))
             {
                 cmd.Connection.Open();
                 DataTable table = new DataTable();
@@ -1018,7 +1019,7 @@ namespace Drarotro.Wordpress.Integration
                     DaLog("Processo de sincronização de Encomendas da Internet terminado.");
 
                 }
-                catch (WebException ex)
+                catch (Exception ex)
                 {
                     MessageBox.Show(ex.ToString());
                 }
@@ -1256,8 +1257,8 @@ namespace Drarotro.Wordpress.Integration
             try
             {
                 // The stock save, the transport guide, the AT communication, the PDF and the ICP
-                // order all run inside the scope from GetNewTransaction.
-                using (GetNewTransaction())
+                // order all run inside the scope from GetNewTransaction, completed at its end.
+                using (TransactionScope transacao = GetNewTransaction())
                 {
                     Motor.Comercial.Stocks.Actualiza(documentoStock, avisos, null);
                     DaLog("Documento criado com sucesso: " + documentoStock.get_Tipodoc() + "/" + documentoStock.get_Serie() + " " + documentoStock.get_NumDoc().ToString() + " (" + observacoes + ")");
@@ -1338,6 +1339,7 @@ namespace Drarotro.Wordpress.Integration
                     {
                         DaLog("Ocorreu um erro no envio do email da encomenda Operador Logístico ICP, do documento " + strDoc);
                     }
+                    transacao.Complete();
                 }
             }
             catch (Exception ex)
@@ -1895,35 +1897,39 @@ namespace Drarotro.Wordpress.Integration
             try
             {
                 //Envio do email com a encomenda
-                System.Net.Mail.MailMessage msg = new System.Net.Mail.MailMessage();
-                msg.From = new System.Net.Mail.MailAddress("encomendas@shop.example");
-                if (!string.IsNullOrEmpty(emailforn))
-                    msg.To.Add(emailforn);
+                using (System.Net.Mail.MailMessage msg = new System.Net.Mail.MailMessage())
+                {
+                    msg.From = new System.Net.Mail.MailAddress("encomendas@shop.example");
+                    if (!string.IsNullOrEmpty(emailforn))
+                        msg.To.Add(emailforn);
 
 
-                if (!string.IsNullOrEmpty(emailICP))
-                    msg.To.Add(emailICP);
+                    if (!string.IsNullOrEmpty(emailICP))
+                        msg.To.Add(emailICP);
 
-                if (!string.IsNullOrEmpty(emailloja))
-                    msg.CC.Add(emailloja);
+                    if (!string.IsNullOrEmpty(emailloja))
+                        msg.CC.Add(emailloja);
 
-                msg.CC.Add("emails@intranet.example");
+                    msg.CC.Add("emails@intranet.example");
 
-                msg.Subject = assunto;
-                msg.Body = corpo;
+                    msg.Subject = assunto;
+                    msg.Body = corpo;
 
-                if (!string.IsNullOrEmpty(ficheiro))
-                    msg.Attachments.Add(new System.Net.Mail.Attachment(ficheiro));
+                    if (!string.IsNullOrEmpty(ficheiro))
+                        msg.Attachments.Add(new System.Net.Mail.Attachment(ficheiro));
 
-                System.Net.Mail.SmtpClient smtpClient = new System.Net.Mail.SmtpClient(Common.Endereco("smtp.gmail.com"), 587);
-                smtpClient.Host = Common.Endereco("smtp.gmail.com");
-                smtpClient.Port = 587;
-                smtpClient.EnableSsl = true;
-                smtpClient.DeliveryMethod = System.Net.Mail.SmtpDeliveryMethod.Network;
-                smtpClient.UseDefaultCredentials = true;
-                smtpClient.Credentials = new System.Net.NetworkCredential("<smtp-user>", "<smtp-password>");
-                smtpClient.Send(msg);
-                ret = true;
+                    using (System.Net.Mail.SmtpClient smtpClient = new System.Net.Mail.SmtpClient(Common.Endereco("smtp.gmail.com"), 587))
+                    {
+                        smtpClient.Host = Common.Endereco("smtp.gmail.com");
+                        smtpClient.Port = 587;
+                        smtpClient.EnableSsl = true;
+                        smtpClient.DeliveryMethod = System.Net.Mail.SmtpDeliveryMethod.Network;
+                        smtpClient.UseDefaultCredentials = true;
+                        smtpClient.Credentials = new System.Net.NetworkCredential("<smtp-user>", "<smtp-password>");
+                        smtpClient.Send(msg);
+                        ret = true;
+                    }
+                }
             }
             catch (Exception ex)
             {
@@ -1948,27 +1954,31 @@ namespace Drarotro.Wordpress.Integration
             try
             {
                 //Envio do email com a encomenda
-                System.Net.Mail.MailMessage msg = new System.Net.Mail.MailMessage();
-                msg.From = new System.Net.Mail.MailAddress("encomendas@shop.example");
+                using (System.Net.Mail.MailMessage msg = new System.Net.Mail.MailMessage())
+                {
+                    msg.From = new System.Net.Mail.MailAddress("encomendas@shop.example");
 
-                msg.To.Add("armazem@shop.example");
-                msg.CC.Add("gestao@shop.example");
-                msg.Bcc.Add("supervisao@shop.example");
-                msg.Subject = assunto;
-                msg.Body = corpo;
+                    msg.To.Add("armazem@shop.example");
+                    msg.CC.Add("gestao@shop.example");
+                    msg.Bcc.Add("supervisao@shop.example");
+                    msg.Subject = assunto;
+                    msg.Body = corpo;
 
-                if (!string.IsNullOrEmpty(ficheiro))
-                    msg.Attachments.Add(new System.Net.Mail.Attachment(ficheiro));
+                    if (!string.IsNullOrEmpty(ficheiro))
+                        msg.Attachments.Add(new System.Net.Mail.Attachment(ficheiro));
 
-                System.Net.Mail.SmtpClient smtpClient = new System.Net.Mail.SmtpClient(Common.Endereco("smtp.gmail.com"), 587);
-                smtpClient.Host = Common.Endereco("smtp.gmail.com");
-                smtpClient.Port = 587;
-                smtpClient.EnableSsl = true;
-                smtpClient.DeliveryMethod = System.Net.Mail.SmtpDeliveryMethod.Network;
-                smtpClient.UseDefaultCredentials = true;
-                smtpClient.Credentials = new System.Net.NetworkCredential("<smtp-user>", "<smtp-password>");
-                smtpClient.Send(msg);
-                ret = true;
+                    using (System.Net.Mail.SmtpClient smtpClient = new System.Net.Mail.SmtpClient(Common.Endereco("smtp.gmail.com"), 587))
+                    {
+                        smtpClient.Host = Common.Endereco("smtp.gmail.com");
+                        smtpClient.Port = 587;
+                        smtpClient.EnableSsl = true;
+                        smtpClient.DeliveryMethod = System.Net.Mail.SmtpDeliveryMethod.Network;
+                        smtpClient.UseDefaultCredentials = true;
+                        smtpClient.Credentials = new System.Net.NetworkCredential("<smtp-user>", "<smtp-password>");
+                        smtpClient.Send(msg);
+                        ret = true;
+                    }
+                }
             }
             catch (Exception ex)
             {
@@ -2032,7 +2042,7 @@ namespace Drarotro.Wordpress.Integration
                     TrataXMLEncomendasICP();
                     DaLog("Processo de sincronização de Encomendas das Lojas ao ICP terminado.");
                 }
-                catch (WebException ex)
+                catch (Exception ex)
                 {
                     MessageBox.Show(ex.ToString());
                 }
@@ -2045,7 +2055,6 @@ namespace Drarotro.Wordpress.Integration
             string idEncomenda = "";
             string artigo = "";
             string quantidade = "";
-            string loja = "";
             string lojaEncomenda = "";
 
             XmlDocument xmlDoc = new XmlDocument();
@@ -2054,6 +2063,7 @@ namespace Drarotro.Wordpress.Integration
 
             foreach (XmlNode xnode in xmlDoc.DocumentElement)
             {
+                string loja = "";
                 DateTime dataDoc = DateTime.Now;
                 GcpBEDocumentoStock documentoStock = new GcpBEDocumentoStock();
                 string observacoes = "";
@@ -2128,7 +2138,7 @@ namespace Drarotro.Wordpress.Integration
 
                 try
                 {
-                    using (GetNewTransaction())
+                    using (TransactionScope transacao = GetNewTransaction())
                     {
                         Motor.Comercial.Stocks.Actualiza(documentoStock, avisos, null);
                         DaLog("Documento criado com sucesso: " + documentoStock.get_Tipodoc() + "/" + documentoStock.get_Serie() + " " + documentoStock.get_NumDoc().ToString() + " (" + observacoes + ")");
@@ -2178,13 +2188,15 @@ namespace Drarotro.Wordpress.Integration
 
                         // With a null store name, the ICP order carries the guide's own customer
                         // name.
-                        CriaEncomendaNoICP(m_objDocFinal, strDoc, strFile, null);
+                        if (CriaEncomendaNoICP(m_objDocFinal, strDoc, strFile, null) == "")
+                            throw new Exception("O pedido de transferência não foi criado no ICP");
 
                         string docErp = documentoStock.get_Tipodoc() + "/" + documentoStock.get_Serie() + " " + documentoStock.get_NumDoc().ToString();
                         // The order is marked only when nothing above threw. Errors are logged,
                         // and the order stays pending for the next run.
                         if (MarcaEncomendaICPComoExportada(idEncomenda, docErp) == false)
                             DaLog("Ocorreu um erro ao marcar o documento (com o id: '" + idEncomenda + "') como exportado na intranet");
+                        transacao.Complete();
                     }
                 }
                 catch (Exception ex)
@@ -2368,15 +2380,14 @@ namespace Drarotro.Wordpress.Integration
                                 if (item.Type == FtpFileSystemObjectType.File)
                                 {
                                     string ficheiroLocal = Path.GetTempPath() + item.Name;
-                                    // With FtpLocalExists.Append, a temp file left by an earlier
-                                    // run with the same name is appended to rather than replaced.
-                                    ftp.DownloadFile(ficheiroLocal, item.FullName, FtpLocalExists.Append, FtpVerify.None);
+                                    // A temp file left by an earlier run with the same name is replaced.
+                                    ftp.DownloadFile(ficheiroLocal, item.FullName, FtpLocalExists.Overwrite, FtpVerify.None);
                                     TrataFicheiroVGRICP(ficheiroLocal);
                                 }
                             }
                         }
                     }
-                    catch (WebException ex)
+                    catch (Exception ex)
                     {
                         MessageBox.Show(ex.ToString());
                     }
