@@ -14,7 +14,7 @@ using System.Text;
 namespace Drarotro.Wordpress.Integration
 {
     [System.Runtime.InteropServices.ComVisible(true)]
-    [System.Runtime.InteropServices.Guid("050883C4-2497-4E79-8B7F-D8C33FA92766")]
+    [System.Runtime.InteropServices.Guid(Guids.ServiceIntegration)]
     [System.Runtime.InteropServices.ClassInterface(System.Runtime.InteropServices.ClassInterfaceType.None)]
     [System.Runtime.InteropServices.ComDefaultInterface(typeof(IIntegrationService))]
     public class IntegrationService : Drarotro.Wordpress.Integration.IIntegrationService, IDisposable
@@ -503,9 +503,7 @@ END
         private void ExecutaSql(Interop.ErpBS900.ErpBS Motor, string sql)
         {
             object nulo;
-            string comSQL = "";
-            comSQL = Transform(sql.ToString());
-            Motor.DSO.BDAPL.Execute(comSQL, out nulo, -1);
+            Motor.DSO.BDAPL.Execute(Transform(sql), out nulo, (int)CommandTypeEnum.adCmdUnspecified);
         }
         #region IIntegrationService Members
 
@@ -519,9 +517,9 @@ END
             clsDadosWordPress.TipoDoc = TipoDocEncomenda;
             clsDadosWordPress.SerieDoc = SerieDocEncomenda;
             Common.clsDadosWordpress = clsDadosWordPress;
-            FrmImportWordpress FORM_ = new FrmImportWordpress(ref Motor, ref Plataforma, clsDadosWordPress);
-            FORM_.Activate();
-            FORM_.Show();
+            FrmImportWordpress frmImportWordpress = new FrmImportWordpress(ref Motor, ref Plataforma, clsDadosWordPress);
+            frmImportWordpress.Activate();
+            frmImportWordpress.Show();
         }
         public void DefineFTP(string FTPAddress, string FTPLogin, string FTPPassword, string FTPWebSite)
         {
@@ -591,10 +589,6 @@ END
                 {
                     throw ex;
                 }
-            }
-            catch (Exception ex)
-            {
-                throw;
             }
         }
 
@@ -709,9 +703,9 @@ END
 
         public void InitializeIntranet(string URL, string BDLojas, Interop.ErpBS900.ErpBS Motor, Interop.StdPlatBS900.StdBSInterfPub Plataforma)
         {
-            FrmIntegrateIntranet FORM_ = new FrmIntegrateIntranet(ref URL, ref BDLojas, ref Motor, ref Plataforma);
-            FORM_.Activate();
-            FORM_.Show();
+            FrmIntegrateIntranet frmIntegrateIntranet = new FrmIntegrateIntranet(ref URL, ref BDLojas, ref Motor, ref Plataforma);
+            frmIntegrateIntranet.Activate();
+            frmIntegrateIntranet.Show();
         }
         public void IntegrateIntranet(ref Interop.ErpBS900.ErpBS Motor, ref Interop.StdPlatBS900.StdBSInterfPub Plataforma, ref string Erros)
         {
@@ -720,11 +714,10 @@ END
         public void InitializeIntranetNovo(string URL, string BDLojas, Interop.StdBE900.StdBEParamsMotorBS StdBE, Interop.StdPlatBS900.StdBSInterfPub Plataforma)
         {
 
-            Interop.ErpBS900.ErpBS Motor = null;
-            Motor = (Interop.ErpBS900.ErpBS)StdBE.ErpBSO;
-            FrmIntegrateIntranet FORM_ = new FrmIntegrateIntranet(ref URL, ref BDLojas, ref Motor, ref Plataforma);
-            FORM_.Activate();
-            FORM_.Show();
+            Interop.ErpBS900.ErpBS Motor = (Interop.ErpBS900.ErpBS)StdBE.ErpBSO;
+            FrmIntegrateIntranet frmIntegrateIntranet = new FrmIntegrateIntranet(ref URL, ref BDLojas, ref Motor, ref Plataforma);
+            frmIntegrateIntranet.Activate();
+            frmIntegrateIntranet.Show();
         }
 
         #endregion
