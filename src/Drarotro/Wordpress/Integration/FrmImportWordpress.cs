@@ -76,12 +76,8 @@ namespace Drarotro.Wordpress.Integration
 
         private void ExecutaSql(String sql)
         {
-            string strSql = ""; 
-
-            strSql = Transform(sql.ToString());
-
             Object o;
-            Motor.DSO.BDAPL.Execute(strSql, out o, (int)CommandTypeEnum.adCmdUnspecified);
+            Motor.DSO.BDAPL.Execute(Transform(sql), out o, (int)CommandTypeEnum.adCmdUnspecified);
    
 
         }
@@ -514,8 +510,8 @@ namespace Drarotro.Wordpress.Integration
 
                     if (qtdEliminar>0)
                     {
-                        DialogResult RespostLimpeza = MessageBox.Show("Deseja Eliminar, do site, os artigos cuja integração foi removida?", "Eliminar Conteúdos do Site", MessageBoxButtons.YesNo);
-                        if (RespostLimpeza == DialogResult.Yes)
+                        DialogResult RespostaLimpeza = MessageBox.Show("Deseja Eliminar, do site, os artigos cuja integração foi removida?", "Eliminar Conteúdos do Site", MessageBoxButtons.YesNo);
+                        if (RespostaLimpeza == DialogResult.Yes)
                         {
                             EliminaArtigosIntegrados();
                         }
@@ -592,7 +588,7 @@ namespace Drarotro.Wordpress.Integration
 
         private void ChkArtigos_CheckedChanged(object sender, EventArgs e)
         {
-            ChkFamilias.Checked = (bool)ChkArtigos.Checked;
+            ChkFamilias.Checked = ChkArtigos.Checked;
             ChkMarcas.Checked = ChkArtigos.Checked;
         }
 
@@ -659,8 +655,8 @@ namespace Drarotro.Wordpress.Integration
                 MessageBox.Show("Todos os dados de Integração foram limpos da Base de Dados.");
                 DaLog("Todos os Dados de Integração Limpos - Base de Dados");
 
-                DialogResult RespostLimpeza = MessageBox.Show("Deseja eliminar os dados existentes no Site?", "Limpar Integrações", MessageBoxButtons.YesNo);
-                if (RespostLimpeza == DialogResult.Yes)
+                DialogResult RespostaLimpeza = MessageBox.Show("Deseja eliminar os dados existentes no Site?", "Limpar Integrações", MessageBoxButtons.YesNo);
+                if (RespostaLimpeza == DialogResult.Yes)
                 {
                     try
                     {
@@ -1313,8 +1309,6 @@ namespace Drarotro.Wordpress.Integration
             if (this.clsDadosWordpress.IntegraStocks)
             {
                 wpProduct.managing_stock = true;
-                wpProduct.managing_stock = true;
-                wpProduct.managing_stock = true;
                 wpProduct.stock_quantity = Artigo.get_StkActual();
             }
             else
@@ -1447,7 +1441,7 @@ namespace Drarotro.Wordpress.Integration
             {
                 if (IDWordPress.Length > 0 && IDWordPress != "0")
                 {
-                    objResposta = this.SendHttpClientRequest<Wordpress.Product>(this.clsDadosWordpress.wordpress_API + "products/" + IDWordPress.ToString(), FrmImportWordpress.RequestMethod.POST, wpProduct);
+                    objResposta = this.SendHttpClientRequest<Wordpress.Product>(this.clsDadosWordpress.wordpress_API + "products/" + IDWordPress, FrmImportWordpress.RequestMethod.POST, wpProduct);
                     objResposta = objResposta.Substring(objResposta.IndexOf(':') + 1, objResposta.Length - objResposta.IndexOf(':') - 2);
                     Wordpress.Product productResponse = DeserializeJSon<Wordpress.Product>(objResposta);
 
@@ -1582,7 +1576,7 @@ namespace Drarotro.Wordpress.Integration
                 {
                     if (IDWordPress.Length > 0 && IDWordPress != "0")
                     {
-                        objResposta = this.SendHttpClientRequest<Wordpress.Tax>(this.clsDadosWordpress.wordpress_API + "taxes/" + IDWordPress.ToString(), FrmImportWordpress.RequestMethod.POST, wpTax);
+                        objResposta = this.SendHttpClientRequest<Wordpress.Tax>(this.clsDadosWordpress.wordpress_API + "taxes/" + IDWordPress, FrmImportWordpress.RequestMethod.POST, wpTax);
                         objResposta = objResposta.Substring(objResposta.IndexOf(':') + 1, objResposta.Length - objResposta.IndexOf(':') - 2);
                         Wordpress.Tax taxResponse = DeserializeJSon<Wordpress.Tax>(objResposta);
 
@@ -1618,11 +1612,11 @@ namespace Drarotro.Wordpress.Integration
         private void ActualizaIDsDocumentosProduto(ref Wordpress.Product Produto)
         {
 
-            foreach (Wordpress.Download dowm in Produto.downloads)
+            foreach (Wordpress.Download download in Produto.downloads)
             {
-                if (dowm.file != null)
+                if (download.file != null)
                 {
-                    ActualizaSyncWordpress("AnexosDocumentosUpdate", Produto.sku, dowm.file, "", dowm.name);
+                    ActualizaSyncWordpress("AnexosDocumentosUpdate", Produto.sku, download.file, "", download.name);
                 }
 
             }
@@ -1631,11 +1625,11 @@ namespace Drarotro.Wordpress.Integration
         private void ActualizaIDsImagensProduto(ref Wordpress.Product Produto)
         {
 
-            foreach (Wordpress.Image imgs in Produto.images)
+            foreach (Wordpress.Image imagem in Produto.images)
             {
-                if (imgs.id != null && imgs.id != 0)
+                if (imagem.id != null && imagem.id != 0)
                 {
-                    ActualizaSyncWordpress("AnexosImagensUpdate", imgs.src, imgs.id.ToString(),Produto.sku,imgs.title,imgs.alt);
+                    ActualizaSyncWordpress("AnexosImagensUpdate", imagem.src, imagem.id.ToString(),Produto.sku,imagem.title,imagem.alt);
                 }
 
             }
@@ -1672,11 +1666,11 @@ namespace Drarotro.Wordpress.Integration
 
                 string FicheiroCode = "";
 
-                string Picture_LinkWordpress = "";
+                string Documento_LinkWordpress = "";
 
                 FicheiroOrig = (objListaDocumentos.Valor(1)).ToString();
                 FicheiroCode = (objListaDocumentos.Valor(0)).ToString();
-                Picture_LinkWordpress = (objListaDocumentos.Valor(3)).ToString();
+                Documento_LinkWordpress = (objListaDocumentos.Valor(3)).ToString();
 
                 Extensao = Path.GetExtension(FicheiroOrig);
 
@@ -1684,9 +1678,9 @@ namespace Drarotro.Wordpress.Integration
 
                 try
                 {
-                    if (Picture_LinkWordpress.Trim().Length > 0)
+                    if (Documento_LinkWordpress.Trim().Length > 0)
                     {                        
-                        objDownload.file = Picture_LinkWordpress;
+                        objDownload.file = Documento_LinkWordpress;
                         objDownload.name = (objListaDocumentos.Valor(2)).ToString();
 
                         lstDownloads.Add(objDownload);                        
@@ -1754,7 +1748,7 @@ namespace Drarotro.Wordpress.Integration
                 }
                 catch (Exception err)
                 {
-                    DaLog(string.Format("Ocorreu um Erro - Importação de Documentos - Artigo '{0}' - Documento '{1}' - {2}", Produto.sku, Ficheiro, this.TrataErro(err.Message.ToString())));
+                    DaLog(string.Format("Ocorreu um Erro - Importação de Documentos - Artigo '{0}' - Documento '{1}' - {2}", Produto.sku, Ficheiro, this.TrataErro(err.Message)));
 
                 }
 
@@ -1889,7 +1883,7 @@ namespace Drarotro.Wordpress.Integration
                 }
                 catch (Exception err)
                 {
-                    DaLog(string.Format("Ocorreu um Erro - Importação de Imagens - Artigo '{0}' - Imagem '{1}' - {2}", Produto.sku, Ficheiro, this.TrataErro(err.Message.ToString())));
+                    DaLog(string.Format("Ocorreu um Erro - Importação de Imagens - Artigo '{0}' - Imagem '{1}' - {2}", Produto.sku, Ficheiro, this.TrataErro(err.Message)));
 
                 }
 
@@ -1905,13 +1899,13 @@ namespace Drarotro.Wordpress.Integration
                 DaLog("Importação de Imagens do Artigo (Fim): " + Produto.sku);
         }
 
-        private string UploadFiletoFTP(string OriginalFile, string DesinationFile)
+        private string UploadFiletoFTP(string OriginalFile, string DestinationFile)
         {
             var result = "";
             try
             {
 
-                var website = this.clsDadosWordpress.FTPAddress + DesinationFile;
+                var website = this.clsDadosWordpress.FTPAddress + DestinationFile;
 
                 string source = Plataforma.Ficheiros.DaLocalizacaoFicheiro(OriginalFile);
 
@@ -1926,7 +1920,7 @@ namespace Drarotro.Wordpress.Integration
                     s.Write(b, 0, b.Length);
                 odRq.GetResponse().Close();
 
-                result = this.clsDadosWordpress.FTPWebSite + DesinationFile;
+                result = this.clsDadosWordpress.FTPWebSite + DestinationFile;
 
             }
             catch (Exception err)
@@ -2086,7 +2080,7 @@ namespace Drarotro.Wordpress.Integration
 
                 if (objContacto.get_Email() != null)
                 {
-                    if (objContacto.get_Email().ToString().Trim() != "")
+                    if (objContacto.get_Email().Trim() != "")
                     {
                         wpCustomer.email = objContacto.get_Email();
                         break;
@@ -2096,7 +2090,7 @@ namespace Drarotro.Wordpress.Integration
 
                 if (objContacto.get_EmailAssist() != null)
                 {
-                    if (objContacto.get_EmailAssist().ToString().Trim() != "")
+                    if (objContacto.get_EmailAssist().Trim() != "")
                     {
                         wpCustomer.email = objContacto.get_EmailAssist();
                         break;
@@ -2106,7 +2100,7 @@ namespace Drarotro.Wordpress.Integration
 
                 if (objContacto.get_EmailResid() != null)
                 {
-                    if (objContacto.get_EmailResid().ToString().Trim() != "")
+                    if (objContacto.get_EmailResid().Trim() != "")
                     {
                         wpCustomer.email = objContacto.get_EmailResid();
                         break;
@@ -2145,7 +2139,7 @@ namespace Drarotro.Wordpress.Integration
                 {
                     if (IDWordPress.Length > 0 && IDWordPress != "0")
                     {
-                        objResposta = this.SendHttpClientRequest<Wordpress.Customer>(this.clsDadosWordpress.wordpress_API + "customers/" + IDWordPress.ToString(), FrmImportWordpress.RequestMethod.POST, wpCustomer);
+                        objResposta = this.SendHttpClientRequest<Wordpress.Customer>(this.clsDadosWordpress.wordpress_API + "customers/" + IDWordPress, FrmImportWordpress.RequestMethod.POST, wpCustomer);
 
                         ActualizaSyncWordpress("Clientes", wpCustomer.username, IDWordPress);
                         DaLog("Cliente Atualizado - " + wpCustomer.username);
@@ -2156,13 +2150,13 @@ namespace Drarotro.Wordpress.Integration
                         objResposta = objResposta.Substring(objResposta.IndexOf(':') + 1, objResposta.Length - objResposta.IndexOf(':') - 2);
                         Wordpress.Customer customerWP = DeserializeJSon<Wordpress.Customer>(objResposta);
 
-                        ActualizaSyncWordpress("Clientes", wpCustomer.username, customerWP.id.ToString(), wpCustomer.password.ToString());
+                        ActualizaSyncWordpress("Clientes", wpCustomer.username, customerWP.id.ToString(), wpCustomer.password);
                         DaLog("Cliente Sincronizado - " + wpCustomer.username);
                     }
                 }
                 catch (Exception err)
                 {
-                    DaLog("Ocorreu um Erro - Cliente - " + wpCustomer.username + " - " + this.TrataErro(err.Message.ToString()));
+                    DaLog("Ocorreu um Erro - Cliente - " + wpCustomer.username + " - " + this.TrataErro(err.Message));
                 }
 
             }
@@ -2252,7 +2246,7 @@ namespace Drarotro.Wordpress.Integration
 
                 objEncomenda.set_Tipodoc(this.clsDadosWordpress.TipoDoc);
 
-                if (this.clsDadosWordpress.SerieDoc.ToString().Length > 0 && Motor.Comercial.Series.Existe("V", this.clsDadosWordpress.TipoDoc.ToString(), this.clsDadosWordpress.SerieDoc.ToString()))
+                if (this.clsDadosWordpress.SerieDoc.Length > 0 && Motor.Comercial.Series.Existe("V", this.clsDadosWordpress.TipoDoc, this.clsDadosWordpress.SerieDoc))
                     objEncomenda.set_Serie(this.clsDadosWordpress.SerieDoc);
                 else
                     objEncomenda.set_Serie(Motor.Comercial.Series.DaSerieDefeito("V", this.clsDadosWordpress.TipoDoc, DateTime.Now));
@@ -2315,7 +2309,7 @@ namespace Drarotro.Wordpress.Integration
                     }
                 }
 
-                if (WPEncomenda.total_shipping != (decimal)0.00)
+                if (WPEncomenda.total_shipping != 0m)
                 {
                     Motor.Comercial.Vendas.AdicionaLinhaEspecial(ref objEncomenda, vdTipoLinhaEspecial.vdLinha_portes, (double)WPEncomenda.total_shipping, "Portes");
                 }
@@ -2342,7 +2336,7 @@ namespace Drarotro.Wordpress.Integration
                 }
                 catch (Exception err)
                 {
-                    DaLog("Criação de Encomenda - Erro na Criação - " + this.TrataErro(err.Message.ToString()));
+                    DaLog("Criação de Encomenda - Erro na Criação - " + this.TrataErro(err.Message));
                 }                
 
             }           
@@ -2392,10 +2386,6 @@ namespace Drarotro.Wordpress.Integration
                 }
                 else
                     throw ex;
-            }
-            catch (Exception ex)
-            {
-                throw;
             }
         }
 
