@@ -10,6 +10,7 @@ using System.ServiceModel;
 using System.Transactions;
 using System.Windows.Forms;
 using System.Xml;
+using ADODB;
 using FluentFTP;
 using Interop.ErpBS900;
 using Interop.GcpBE900;
@@ -260,8 +261,8 @@ namespace Drarotro.Wordpress.Integration
             object registos;
             // CR, LF and tab characters are removed before the command runs, so multi-line SQL
             // becomes one line. A "--" comment would then swallow everything after it.
-            string comando = Transform(sql.ToString());
-            Motor.DSO.BDAPL.Execute(comando, out registos, -1);
+            string comando = Transform(sql);
+            Motor.DSO.BDAPL.Execute(comando, out registos, (int)CommandTypeEnum.adCmdUnspecified);
         }
 
         /// <summary>
@@ -1062,7 +1063,7 @@ namespace Drarotro.Wordpress.Integration
                     else
                         exMsg = Common.TrataErro(ex.Message);
 
-                    exMsg += ex.StackTrace.ToString();
+                    exMsg += ex.StackTrace;
 
                     DaLog("Ocorreu um erro na gravação do documento - " + exMsg);
 
@@ -1263,11 +1264,11 @@ namespace Drarotro.Wordpress.Integration
                     Motor.Comercial.Stocks.Actualiza(documentoStock, avisos, null);
                     DaLog("Documento criado com sucesso: " + documentoStock.get_Tipodoc() + "/" + documentoStock.get_Serie() + " " + documentoStock.get_NumDoc().ToString() + " (" + observacoes + ")");
 
-                    string stredoComunicacaoAT = string.Empty;
+                    string strAvisosAT = string.Empty;
 
                     // The transport guide is generated from the stock document that was just
                     // saved, so it must come after Actualiza.
-                    GcpBEDocumentoVenda m_objDocFinal = Motor.Comercial.Stocks.GeraDocumentoBensCirculacao(documentoStock, "", -1);
+                    GcpBEDocumentoVenda guiaTransporte = Motor.Comercial.Stocks.GeraDocumentoBensCirculacao(documentoStock, "", -1);
                     //Loja
                     string strMorada = Motor.Comercial.MoradasAlternativas.DaValorAtributo("C", "4", loja, "Morada");
                     string strCp = Motor.Comercial.MoradasAlternativas.DaValorAtributo("C", "4", loja, "Cp");
@@ -1276,52 +1277,51 @@ namespace Drarotro.Wordpress.Integration
                     string stremailloja = Motor.Comercial.MoradasAlternativas.DaValorAtributo("C", "4", loja, "CDU_EmailLoja");
 
                     //Definir campos de carregar/descarregar
-                    GcpBECargaDescarga objinfo = m_objDocFinal.get_CargaDescarga();
+                    GcpBECargaDescarga objinfo = guiaTransporte.get_CargaDescarga();
                     objinfo.TipoEntidadeEntrega = "C";
                     objinfo.EntidadeDescarga = "4";
                     // Delivery goes to the store's alternative address under entity "4". The
                     // loading address is taken from the generated guide.
                     objinfo.set_UsaMoradaAlternativaEntrega(true);
                     objinfo.set_MoradaAlternativaEntrega(loja);
-                    objinfo.MoradaCarga = m_objDocFinal.get_Morada();
-                    objinfo.CodPostalCarga = m_objDocFinal.get_CodigoPostal();
-                    objinfo.CodPostalLocalidadeCarga = m_objDocFinal.get_LocalidadeCodigoPostal();
-                    objinfo.LocalidadeCarga = m_objDocFinal.get_LocalidadeCodigoPostal();
+                    objinfo.MoradaCarga = guiaTransporte.get_Morada();
+                    objinfo.CodPostalCarga = guiaTransporte.get_CodigoPostal();
+                    objinfo.CodPostalLocalidadeCarga = guiaTransporte.get_LocalidadeCodigoPostal();
+                    objinfo.LocalidadeCarga = guiaTransporte.get_LocalidadeCodigoPostal();
                     objinfo.PaisCarga = "PT";
                     objinfo.MoradaEntrega = strMorada;
                     objinfo.CodPostalEntrega = strCp;
                     objinfo.CodPostalLocalidadeEntrega = strCpLoc;
                     objinfo.LocalidadeEntrega = strCpLoc;
                     objinfo.PaisEntrega = "PT";
-                    m_objDocFinal.set_CargaDescarga(objinfo);
+                    guiaTransporte.set_CargaDescarga(objinfo);
 
                     // The same string receives the save warnings and then the AT warnings. Each is
                     // logged right after its call, before the next call can overwrite it.
-                    Motor.Comercial.Stocks.ActualizaDocumentoBensCirculacao(m_objDocFinal, ref stredoComunicacaoAT);
-                    if (!string.IsNullOrEmpty(stredoComunicacaoAT))
-                        DaLog("A gravação do documento de acompanhamento de bens gerou avisos:" + Environment.NewLine + stredoComunicacaoAT);
+                    Motor.Comercial.Stocks.ActualizaDocumentoBensCirculacao(guiaTransporte, ref strAvisosAT);
+                    if (!string.IsNullOrEmpty(strAvisosAT))
+                        DaLog("A gravação do documento de acompanhamento de bens gerou avisos:" + Environment.NewLine + strAvisosAT);
 
                     // The guide is sent to the AT only after it is saved, because the call
                     // identifies it by branch, type, series and number.
-                    Motor.Comercial.Internos.ATComunicaDocumento(m_objDocFinal.get_Filial(), m_objDocFinal.get_Tipodoc(), m_objDocFinal.get_Serie(), m_objDocFinal.get_NumDoc(), "V", ref stredoComunicacaoAT);
-                    if (!string.IsNullOrEmpty(stredoComunicacaoAT))
-                        DaLog("A comunicação à AT do documento de acompanhamento de bens gerou avisos:" + Environment.NewLine + stredoComunicacaoAT);
+                    Motor.Comercial.Internos.ATComunicaDocumento(guiaTransporte.get_Filial(), guiaTransporte.get_Tipodoc(), guiaTransporte.get_Serie(), guiaTransporte.get_NumDoc(), "V", ref strAvisosAT);
+                    if (!string.IsNullOrEmpty(strAvisosAT))
+                        DaLog("A comunicação à AT do documento de acompanhamento de bens gerou avisos:" + Environment.NewLine + strAvisosAT);
 
                     //Guardar o pdf do documento
                     string strDoc, strFile;
-                    strDoc = "";
-                    strDoc = m_objDocFinal.get_Tipodoc() + "_" + m_objDocFinal.get_Serie() + "_" + m_objDocFinal.get_NumDoc().ToString();
+                    strDoc = guiaTransporte.get_Tipodoc() + "_" + guiaTransporte.get_Serie() + "_" + guiaTransporte.get_NumDoc().ToString();
                     strFile = Path.GetTempPath() + strDoc + ".pdf";
 
                     // The PDF file name is built from type, series and number joined with
                     // underscores, so it stays unique for each guide.
-                    Motor.Comercial.Vendas.ImprimeDocumento(m_objDocFinal.get_Tipodoc(), m_objDocFinal.get_Serie(), m_objDocFinal.get_NumDoc(), m_objDocFinal.get_Filial(), 1,
+                    Motor.Comercial.Vendas.ImprimeDocumento(guiaTransporte.get_Tipodoc(), guiaTransporte.get_Serie(), guiaTransporte.get_NumDoc(), guiaTransporte.get_Filial(), 1,
                         "", false, strFile, 1);
 
-                    CriaEncomendaNoICP(m_objDocFinal, strDoc, strFile, strCodigoLocal);
+                    CriaEncomendaNoICP(guiaTransporte, strDoc, strFile, strCodigoLocal);
 
                     docfinal = documentoStock.get_Tipodoc() + "/" + documentoStock.get_Serie() + " " + documentoStock.get_NumDoc().ToString()
-                        + " - " + m_objDocFinal.get_Tipodoc() + "/" + m_objDocFinal.get_Serie() + " " + m_objDocFinal.get_NumDoc().ToString();
+                        + " - " + guiaTransporte.get_Tipodoc() + "/" + guiaTransporte.get_Serie() + " " + guiaTransporte.get_NumDoc().ToString();
 
                     string corpo = "";
                     corpo += "Bom dia," + Environment.NewLine;
@@ -1369,8 +1369,7 @@ namespace Drarotro.Wordpress.Integration
             string emailFornecedor = "";
             string encomendaCliente = "0";
 
-            DateTime m_dtHoje = DateTime.Now;
-            DateTime datemp = m_dtHoje.Date;
+            DateTime hoje = DateTime.Now.Date;
 
             GcpBEDocumentoCompra documentoCompra = new GcpBEDocumentoCompra();
             string observacoes = "";
@@ -1415,8 +1414,8 @@ namespace Drarotro.Wordpress.Integration
                 documentoCompra.set_Serie(ref serieFinal);
             }
 
-            documentoCompra.set_DataDoc(ref datemp);
-            documentoCompra.set_DataIntroducao(ref datemp);
+            documentoCompra.set_DataDoc(ref hoje);
+            documentoCompra.set_DataIntroducao(ref hoje);
             documentoCompra.set_TipoEntidade("F");
             documentoCompra.set_Entidade(ref fornecedor);
             // The document date is set first to today and then to the feed's order date, before
@@ -1505,7 +1504,6 @@ namespace Drarotro.Wordpress.Integration
                 DaLog("Documento criado com sucesso: " + documentoCompra.get_Tipodoc() + "/" + documentoCompra.get_Serie() + " " + documentoCompra.get_NumDoc().ToString() + " (Doc. Forn. : " + observacoes + ")");
 
                 string strDoc, strFile, strFileFinal;
-                strDoc = "";
                 strDoc = documentoCompra.get_Tipodoc() + "_" + documentoCompra.get_Serie() + "_" + documentoCompra.get_NumDoc().ToString();
                 strFile = Path.GetTempPath() + strDoc + ".pdf";
                 strFileFinal = Path.GetTempPath() + "Encomenda_" + strDoc + ".pdf";
@@ -1564,8 +1562,7 @@ namespace Drarotro.Wordpress.Integration
             string estadodoc = "";
             string moradaentrega = "";
 
-            DateTime m_dtHoje = DateTime.Now;
-            DateTime datemp = m_dtHoje.Date;
+            DateTime hoje = DateTime.Now.Date;
 
             GcpBEDocumentoVenda Documento = new GcpBEDocumentoVenda();
 
@@ -1632,7 +1629,7 @@ namespace Drarotro.Wordpress.Integration
                 Documento.set_Serie(ref serieFinal);
             }
 
-            Documento.set_DataDoc(ref datemp);
+            Documento.set_DataDoc(ref hoje);
 
 
             string strcontrib;
@@ -1654,7 +1651,7 @@ namespace Drarotro.Wordpress.Integration
             // replace the defaults.
             Documento.set_TipoEntidade("C");
             Documento.set_Entidade(strcontrib);
-            Documento.set_DataDoc(Utils.FData(datemp));
+            Documento.set_DataDoc(Utils.FData(hoje));
             Motor.Comercial.Vendas.PreencheDadosRelacionados(Documento);
 
             //Properties of the Customer 
@@ -1753,7 +1750,6 @@ namespace Drarotro.Wordpress.Integration
 
                 //Guardar o pdf do documento
                 string strDoc, strFile, strFileFinal;
-                strDoc = "";
                 strDoc = Documento.get_Tipodoc() + "_" + Documento.get_Serie() + "_" + Documento.get_NumDoc().ToString();
                 // Slashes in the series would make a folder path in the temp file name and in the
                 // FTP target, so they become dashes.
@@ -1843,7 +1839,7 @@ namespace Drarotro.Wordpress.Integration
                                 corpo = "";
                                 corpo += "Bom dia," + Environment.NewLine;
                                 corpo += Environment.NewLine;
-                                corpo += "Foi expedida a encomenda ao domicílio com o nº " + numEncomenda.ToString() + Environment.NewLine;
+                                corpo += "Foi expedida a encomenda ao domicílio com o nº " + numEncomenda + Environment.NewLine;
                                 corpo += Environment.NewLine;
                                 corpo += "Atentamente" + Environment.NewLine;
                                 corpo += Environment.NewLine;
@@ -2143,52 +2139,51 @@ namespace Drarotro.Wordpress.Integration
                         Motor.Comercial.Stocks.Actualiza(documentoStock, avisos, null);
                         DaLog("Documento criado com sucesso: " + documentoStock.get_Tipodoc() + "/" + documentoStock.get_Serie() + " " + documentoStock.get_NumDoc().ToString() + " (" + observacoes + ")");
 
-                        string stredoComunicacaoAT = string.Empty;
+                        string strAvisosAT = string.Empty;
 
-                        GcpBEDocumentoVenda m_objDocFinal = Motor.Comercial.Stocks.GeraDocumentoBensCirculacao(documentoStock, "", -1);
+                        GcpBEDocumentoVenda guiaTransporte = Motor.Comercial.Stocks.GeraDocumentoBensCirculacao(documentoStock, "", -1);
                         //Loja
                         string strMorada = Motor.Comercial.MoradasAlternativas.DaValorAtributo("C", "4", loja, "Morada");
                         string strCp = Motor.Comercial.MoradasAlternativas.DaValorAtributo("C", "4", loja, "Cp");
                         string strCpLoc = Motor.Comercial.MoradasAlternativas.DaValorAtributo("C", "4", loja, "CpLocalidade");
 
                         //Definir campos de carregar/descarregar
-                        GcpBECargaDescarga objinfo = m_objDocFinal.get_CargaDescarga();
+                        GcpBECargaDescarga objinfo = guiaTransporte.get_CargaDescarga();
                         objinfo.TipoEntidadeEntrega = "C";
                         objinfo.EntidadeDescarga = "4";
                         objinfo.set_UsaMoradaAlternativaEntrega(true);
                         objinfo.set_MoradaAlternativaEntrega(loja);
-                        objinfo.MoradaCarga = m_objDocFinal.get_Morada();
-                        objinfo.CodPostalCarga = m_objDocFinal.get_CodigoPostal();
-                        objinfo.CodPostalLocalidadeCarga = m_objDocFinal.get_LocalidadeCodigoPostal();
-                        objinfo.LocalidadeCarga = m_objDocFinal.get_LocalidadeCodigoPostal();
+                        objinfo.MoradaCarga = guiaTransporte.get_Morada();
+                        objinfo.CodPostalCarga = guiaTransporte.get_CodigoPostal();
+                        objinfo.CodPostalLocalidadeCarga = guiaTransporte.get_LocalidadeCodigoPostal();
+                        objinfo.LocalidadeCarga = guiaTransporte.get_LocalidadeCodigoPostal();
                         objinfo.PaisCarga = "PT";
                         objinfo.MoradaEntrega = strMorada;
                         objinfo.CodPostalEntrega = strCp;
                         objinfo.CodPostalLocalidadeEntrega = strCpLoc;
                         objinfo.LocalidadeEntrega = strCpLoc;
                         objinfo.PaisEntrega = "PT";
-                        m_objDocFinal.set_CargaDescarga(objinfo);
+                        guiaTransporte.set_CargaDescarga(objinfo);
 
-                        Motor.Comercial.Stocks.ActualizaDocumentoBensCirculacao(m_objDocFinal, ref stredoComunicacaoAT);
-                        if (!string.IsNullOrEmpty(stredoComunicacaoAT))
-                            DaLog("A gravação do documento de acompanhamento de bens gerou avisos:" + Environment.NewLine + stredoComunicacaoAT);
+                        Motor.Comercial.Stocks.ActualizaDocumentoBensCirculacao(guiaTransporte, ref strAvisosAT);
+                        if (!string.IsNullOrEmpty(strAvisosAT))
+                            DaLog("A gravação do documento de acompanhamento de bens gerou avisos:" + Environment.NewLine + strAvisosAT);
 
-                        Motor.Comercial.Internos.ATComunicaDocumento(m_objDocFinal.get_Filial(), m_objDocFinal.get_Tipodoc(), m_objDocFinal.get_Serie(), m_objDocFinal.get_NumDoc(), "V", ref stredoComunicacaoAT);
-                        if (!string.IsNullOrEmpty(stredoComunicacaoAT))
-                            DaLog("A comunicação à AT do documento de acompanhamento de bens gerou avisos:" + Environment.NewLine + stredoComunicacaoAT);
+                        Motor.Comercial.Internos.ATComunicaDocumento(guiaTransporte.get_Filial(), guiaTransporte.get_Tipodoc(), guiaTransporte.get_Serie(), guiaTransporte.get_NumDoc(), "V", ref strAvisosAT);
+                        if (!string.IsNullOrEmpty(strAvisosAT))
+                            DaLog("A comunicação à AT do documento de acompanhamento de bens gerou avisos:" + Environment.NewLine + strAvisosAT);
 
                         //Guardar o pdf do documento
                         string strDoc, strFile;
-                        strDoc = "";
-                        strDoc = m_objDocFinal.get_Tipodoc() + "_" + m_objDocFinal.get_Serie() + "_" + m_objDocFinal.get_NumDoc().ToString();
+                        strDoc = guiaTransporte.get_Tipodoc() + "_" + guiaTransporte.get_Serie() + "_" + guiaTransporte.get_NumDoc().ToString();
                         strFile = Path.GetTempPath() + strDoc + ".pdf";
 
-                        Motor.Comercial.Vendas.ImprimeDocumento(m_objDocFinal.get_Tipodoc(), m_objDocFinal.get_Serie(), m_objDocFinal.get_NumDoc(), m_objDocFinal.get_Filial(), 1,
+                        Motor.Comercial.Vendas.ImprimeDocumento(guiaTransporte.get_Tipodoc(), guiaTransporte.get_Serie(), guiaTransporte.get_NumDoc(), guiaTransporte.get_Filial(), 1,
                             "", false, strFile, 1);
 
                         // With a null store name, the ICP order carries the guide's own customer
                         // name.
-                        if (CriaEncomendaNoICP(m_objDocFinal, strDoc, strFile, null) == "")
+                        if (CriaEncomendaNoICP(guiaTransporte, strDoc, strFile, null) == "")
                             throw new Exception("O pedido de transferência não foi criado no ICP");
 
                         string docErp = documentoStock.get_Tipodoc() + "/" + documentoStock.get_Serie() + " " + documentoStock.get_NumDoc().ToString();
@@ -2214,7 +2209,7 @@ namespace Drarotro.Wordpress.Integration
             DaLog("--------------------------------------------------------------------------------------------------------------------------------------------");
         }
 
-        public string CriaEncomendaNoICP(GcpBEDocumentoVenda m_objDoc, string DocFinal, string FicheiroFinal, string NomeLoja = null)
+        public string CriaEncomendaNoICP(GcpBEDocumentoVenda guiaTransporte, string DocFinal, string FicheiroFinal, string NomeLoja = null)
         {
             string resultado = "";
 
@@ -2242,10 +2237,10 @@ namespace Drarotro.Wordpress.Integration
                 pedidoICP.Operacion = 1;
                 pedidoICP.SFID = "SFID";
 
-                GcpBECargaDescarga objinfo = m_objDoc.get_CargaDescarga();
+                GcpBECargaDescarga objinfo = guiaTransporte.get_CargaDescarga();
                 // With no store name the document's own name is sent. Otherwise the text "Loja "
                 // is put before the store name.
-                pedidoICP.NombreCliente = NomeLoja == null ? m_objDoc.get_Nome() : "Loja " + NomeLoja;
+                pedidoICP.NombreCliente = NomeLoja == null ? guiaTransporte.get_Nome() : "Loja " + NomeLoja;
                 pedidoICP.TelefonoContacto1 = "210000000";
                 pedidoICP.PersonaContacto = "Gerente loja";
                 pedidoICP.DireccionEntrega = objinfo.MoradaEntrega;
@@ -2261,7 +2256,7 @@ namespace Drarotro.Wordpress.Integration
                 ICPService.Linea[] linhas = new ICPService.Linea[0];
                 int indice = -1;
 
-                foreach (GcpBELinhaDocumentoVenda linha in m_objDoc.get_Linhas())
+                foreach (GcpBELinhaDocumentoVenda linha in guiaTransporte.get_Linhas())
                 {
                     // Lines with quantity zero, such as comments, are left out, and NumLinea stays
                     // consecutive from 1 over the lines that remain.
