@@ -7,7 +7,7 @@ using Xunit;
 namespace Drarotro.Wordpress.Integration.Tests
 {
     /// <summary>
-    /// The intranet window's jobs (J14-J18), from InitializeIntranet and the window's own buttons.
+    /// The intranet window's jobs, from InitializeIntranet and the window's own buttons.
     /// </summary>
     public class IntranetTests
     {

@@ -10,7 +10,7 @@ using Xunit;
 namespace Drarotro.Wordpress.Integration.Tests
 {
     /// <summary>
-    /// The WordPress window's jobs (J6-J12), from IntegrationService and the window's own buttons and boxes.
+    /// The WordPress window's jobs, from IntegrationService and the window's own buttons and boxes.
     /// </summary>
     public class WordpressTests
     {
